@@ -1,0 +1,24 @@
+using UnityEngine;
+
+using Game;
+
+public class CourtIntroCamFinish : StateMachineBehaviour {
+
+	protected bool _didFireEvent = false;
+
+	public override void OnStateUpdate (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		base.OnStateUpdate (animator, stateInfo, layerIndex);
+		if(!_didFireEvent)
+		{
+			// The event fires once, near the end of the clip. The flag is never reset on this
+			// instance.
+			if(stateInfo.normalizedTime > 0.95f)
+			{
+				_didFireEvent = true;
+				// Fired once per state run; another pass through the state will not fire it again.
+				ServiceLocator<GameRoot>.Instance.events.PushEvent(BKEventType.Next);
+			}
+		}
+	}
+}

@@ -1,0 +1,470 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Game
+{
+    /// <summary>
+    /// Base for one movement kind: Detect is evaluated against the shared tracker, and Phase starts
+    /// at Waiting.
+    /// </summary>
+    internal abstract class MovementState
+    {
+        protected GyroSwingTracker Tracker;
+        protected InputEventType Movement;
+        protected PhaseKind Phase;
+
+        internal abstract bool Detect();
+
+        /// <summary>
+        /// The parameterless constructor leaves Tracker null and Phase at its default, so
+        /// subclasses built with it cannot read the tracker.
+        /// </summary>
+        internal MovementState()
+        {
+        }
+
+        internal MovementState(GyroSwingTracker a_tracker)
+        {
+            Tracker = a_tracker;
+            Movement = InputEventType.None;
+            Phase = PhaseKind.Waiting;
+        }
+
+        internal InputEventType MovementType
+        {
+            get
+            {
+                return Movement;
+            }
+        }
+
+        internal PhaseKind Stage
+        {
+            get
+            {
+                return Phase;
+            }
+        }
+
+        /// <summary>
+        /// Null unless a subclass supplies data; handlers receiving MovementData must allow for
+        /// null.
+        /// </summary>
+        internal virtual MovementData Data
+        {
+            get
+            {
+                return null;
+            }
+        }
+    }
+
+    internal partial class HoldMovement : MovementState
+    {
+        internal HoldMovement()
+        {
+            Movement = InputEventType.Hold;
+        }
+
+        internal HoldMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Hold;
+        }
+    }
+
+    internal class MovementData : MovementDataBase
+    {
+        internal float Sensitivity = 0.5f;
+
+        public MovementData()
+        {
+        }
+    }
+
+    internal class MovementController
+    {
+        protected GyroSwingTracker Tracker;
+        protected List<MovementState> States;
+        internal MovementHandler OnMovement;
+        internal GestureDetector Detector;
+        internal bool IsEnabled = true;
+
+        internal MovementController()
+        {
+            // One tracker with a half-second window is shared by the controller and every detector
+            // it builds.
+            Tracker = new GyroSwingTracker(0.5f);
+            States = new List<MovementState>();
+            Detector = new GestureDetector(Tracker);
+        }
+
+        internal GyroSwingTracker GyroTracker
+        {
+            get
+            {
+                return Tracker;
+            }
+        }
+
+        internal delegate void MovementHandler(int a_clientId, InputEventType movement, MovementData a_data);
+    }
+
+    internal partial class StrengthMovement : MovementState
+    {
+        internal StrengthMovement()
+        {
+            Movement = InputEventType.Strength;
+        }
+
+        internal StrengthMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Strength;
+        }
+    }
+
+    internal partial class RollMovement : MovementState
+    {
+        internal RollMovement()
+        {
+            Movement = InputEventType.Roll;
+        }
+
+        internal RollMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Roll;
+        }
+    }
+
+    internal partial class PitchMovement : MovementState
+    {
+        internal PitchMovement()
+        {
+            Movement = InputEventType.Pitch;
+        }
+
+        internal PitchMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Pitch;
+        }
+    }
+
+    internal partial class ShakeMovement : MovementState
+    {
+        internal ShakeMovement()
+        {
+            Movement = InputEventType.Shake;
+        }
+
+        internal ShakeMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Shake;
+        }
+    }
+
+    internal partial class StillMovement : MovementState
+    {
+        internal StillMovement()
+        {
+            Movement = InputEventType.Still;
+        }
+
+        internal StillMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Still;
+        }
+    }
+
+    internal partial class SwingMovement : MovementState
+    {
+        internal SwingMovement()
+        {
+            Movement = InputEventType.Swing;
+        }
+
+        internal SwingMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Swing;
+        }
+    }
+
+    internal partial class TiltMovement : MovementState
+    {
+        internal TiltMovement()
+        {
+            Movement = InputEventType.Tilt;
+        }
+
+        internal TiltMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Tilt;
+        }
+    }
+
+    /// <summary>
+    /// ScaledSensitivity reads Sensitivity times Gain but its setter writes only the raw
+    /// Sensitivity; WeightedSensitivity uses Factor instead. Example: Sensitivity 2, Gain 1.5 gives
+    /// 3.
+    /// </summary>
+    internal abstract class TimedMovementBase : MovementState
+    {
+        protected float Floor;
+        protected float Ceiling;
+        protected float Sensitivity = 2.0f;
+        internal float Gain = 1.0f;
+        internal float Factor = 1.0f;
+
+        internal TimedMovementBase(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+        }
+
+        internal float ScaledSensitivity
+        {
+            get
+            {
+                return Sensitivity * Gain;
+            }
+            set
+            {
+                Sensitivity = value;
+            }
+        }
+
+        internal float Amplitude
+        {
+            get
+            {
+                return Gain;
+            }
+            set
+            {
+                Gain = value;
+            }
+        }
+
+        internal float WeightedSensitivity
+        {
+            get
+            {
+                return Sensitivity * Factor;
+            }
+        }
+
+        internal float Multiplier
+        {
+            get
+            {
+                return Factor;
+            }
+            set
+            {
+                Factor = value;
+            }
+        }
+    }
+
+    internal partial class IdleMovement : ThresholdMovement
+    {
+        /// <summary>
+        /// Movement is left at the base default of None.
+        /// </summary>
+        internal IdleMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+        }
+    }
+
+    internal partial class FlickMovement : ThresholdMovement
+    {
+        internal FlickMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Flick;
+        }
+    }
+
+    internal partial class DriveMovement : TimedMovementBase
+    {
+        internal SignalHandler Triggered;
+
+        internal DriveMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Drive;
+        }
+    }
+
+    internal partial class BackhandMovement : ThresholdMovement
+    {
+        internal BackhandMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Backhand;
+        }
+
+        /// <summary>
+        /// Averages the Local value of axis 3 from the sample before LastNode back to PeakNode,
+        /// inclusive. LastNode and PeakNode must be set and PeakNode must lie at or before it; with
+        /// no samples in range it returns 0.
+        /// </summary>
+        protected override float AverageValue
+        {
+            get
+            {
+                LinkedListNode<TimedValue<AxisReading[]>> node = LastNode.Previous;
+                float sum = 0.0f;
+                int count = 0;
+                while (node != null && node.Value.Time >= PeakNode.Value.Time)
+                {
+                    sum += node.Value.Values[3].Local;
+                    count++;
+                    node = node.Previous;
+                }
+                if (count > 0)
+                {
+                    sum /= count;
+                }
+                return sum;
+            }
+        }
+    }
+
+    internal partial class FlickSpeedMovement : ThresholdMovement
+    {
+        internal FlickSpeedMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Flick;
+        }
+
+        /// <summary>
+        /// Same backward average as BackhandMovement, but over axis 0. Example: Local values 2, 4
+        /// and 6 in range give 4.
+        /// </summary>
+        protected override float AverageValue
+        {
+            get
+            {
+                float total = 0.0f;
+                int samples = 0;
+                for (LinkedListNode<TimedValue<AxisReading[]>> current = LastNode.Previous;
+                     current != null && current.Value.Time >= PeakNode.Value.Time;
+                     current = current.Previous)
+                {
+                    total += current.Value.Values[0].Local;
+                    samples++;
+                }
+                if (samples > 0)
+                {
+                    total /= samples;
+                }
+                return total;
+            }
+        }
+    }
+
+    internal partial class DriveStartMovement : TimedMovementBase
+    {
+        internal SignalHandler Triggered;
+
+        internal DriveStartMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Drive;
+        }
+    }
+
+    internal partial class BackhandAverageMovement : ThresholdMovement
+    {
+        internal BackhandAverageMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Backhand;
+        }
+
+        /// <summary>
+        /// Equivalent to BackhandMovement.AverageValue; the loop leaves as soon as a sample older
+        /// than the peak is met.
+        /// </summary>
+        protected override float AverageValue
+        {
+            get
+            {
+                float average = 0.0f;
+                int visited = 0;
+                LinkedListNode<TimedValue<AxisReading[]>> entry = LastNode.Previous;
+                while (entry != null)
+                {
+                    if (entry.Value.Time < PeakNode.Value.Time)
+                    {
+                        break;
+                    }
+                    average += entry.Value.Values[3].Local;
+                    visited++;
+                    entry = entry.Previous;
+                }
+                if (visited > 0)
+                {
+                    average /= visited;
+                }
+                return average;
+            }
+        }
+    }
+
+    internal partial class BackhandIdleMovement : ThresholdMovement
+    {
+        internal BackhandIdleMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+            Movement = InputEventType.Backhand;
+        }
+    }
+
+    /// <summary>
+    /// Tracks the start, peak, last and current nodes of one threshold crossing in the raw window;
+    /// subclasses define rising, falling and reset.
+    /// </summary>
+    internal abstract class ThresholdMovement : TimedMovementBase
+    {
+        internal SignalHandler Triggered;
+        internal ThresholdHandler ThresholdCrossed;
+        protected LinkedListNode<TimedValue<AxisReading[]>> StartNode;
+        protected LinkedListNode<TimedValue<AxisReading[]>> PeakNode;
+        protected LinkedListNode<TimedValue<AxisReading[]>> LastNode;
+        protected LinkedListNode<TimedValue<AxisReading[]>> CurrentNode;
+        protected bool IsTriggered;
+
+        protected abstract bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node);
+        protected abstract bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node);
+        protected abstract void ResetState();
+
+        internal ThresholdMovement(GyroSwingTracker a_tracker) : base(a_tracker)
+        {
+        }
+
+        /// <summary>
+        /// By default this is just the current sample's Local axis 3, not an average; CurrentNode
+        /// must be set.
+        /// </summary>
+        protected virtual float AverageValue
+        {
+            get
+            {
+                return CurrentNode.Value.Values[3].Local;
+            }
+        }
+
+        internal override MovementData Data
+        {
+            get
+            {
+                // Builds a new SpeedData on every read from the World value of axis 3 of
+                // CurrentNode.
+                return new SpeedData() { Speed = CurrentNode.Value.Values[3].World };
+            }
+        }
+
+        internal delegate void ThresholdHandler(LinkedListNode<TimedValue<AxisReading[]>> a_enterNode, LinkedListNode<TimedValue<AxisReading[]>> a_peakNode, LinkedListNode<TimedValue<AxisReading[]>> a_exitNode, float a_average);
+    }
+
+    internal class SpeedData : MovementData
+    {
+        internal float Speed;
+
+        public SpeedData()
+        {
+        }
+    }
+}

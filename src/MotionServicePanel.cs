@@ -1,0 +1,6 @@
+using UnityEngine;
+
+internal class MotionServicePanel : BKPanel
+{
+    public HotSpotController hotspot;
+}

@@ -1,0 +1,34 @@
+using Game;
+
+internal class MultiServiceState : ATennisServiceState
+{
+    private MultiServicePanel mView;
+
+    internal override void OnEnter()
+    {
+        base.OnEnter();
+
+        foreach (PlayerEntry profile in ServiceLocator<GameRoot>.Instance.gameManager.session.players)
+        {
+            ServiceLocator<GameRoot>.Instance.audio.playerSounds.StopJingle(profile.audioTag);
+        }
+
+        mView = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("MultiServicePanel") as MultiServicePanel;
+        // Shows which player is active, since the serving side depends on mUseNativeUI.
+        mView.SetPlayerActiveState(mUseNativeUI);
+
+        // Exactly one of the two jingles plays as active, chosen by mUseNativeUI.
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, mUseNativeUI, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.player.playerIndex).audioTag);
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, !mUseNativeUI, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
+    }
+
+    internal override void OnExit ()
+    {
+        base.OnExit ();
+
+        // On exit the jingles switch to the rally state, taking each player's actual active flag
+        // and serve side.
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(false, tennisMode.player.isActivePlayer, tennisMode.player.serveSide, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.player.playerIndex).audioTag);
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(false, tennisMode.opponent.isActivePlayer, tennisMode.opponent.serveSide, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
+    }
+}

@@ -1,0 +1,4 @@
+internal class TennisAcceleroGameMode : TennisGameMode
+{
+    public TennisAcceleroGameMode () { }
+}

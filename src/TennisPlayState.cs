@@ -1,0 +1,186 @@
+using Game;
+using UnityEngine;
+
+internal class TennisPlayState : AInstantTennisState
+{
+    public GameObject faultArrow;
+    
+    private MotionGameplayPanel mView;
+    private ScorePanel _scoreView;
+
+    protected Player firstPlayer;
+    protected Player player;
+    protected Player opponent;
+    protected Ball ball;
+
+    private float _timer = 0;
+    private float mAnimPeriod, mAnimAmplitude;
+    private float initialPlayerPlayYPosition;
+    private float initialOpponentPlayYPosition;
+    private float initialOpponentPlayXScaleFactor;
+    private float initialPlayerPlayXScaleFactor;
+    private float initialPlayerPlayXPosition;
+    private float initialOpponentPlayXPosition;
+
+    private bool _hasEverServed;
+
+    internal override bool AllowsRally { get { return true; } }
+
+    internal override int StateIndex { get { return 2; } }
+    
+    internal override void OnEnter()
+    {
+        base.OnEnter();
+
+        ball = tennisMode.ball;
+        // The rebound flag and trail are active only during play and are turned off again in
+        // OnExit.
+        ball.reboundFlag = true;
+
+        player = tennisMode.player;
+        opponent = tennisMode.opponent;
+
+        ball.trailRenderer.gameObject.SetActive(true);
+
+        mView = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("TennisGameplayPanel") as MotionGameplayPanel;
+        _scoreView = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("ScorePanel") as ScorePanel;
+        // The velocity display is played in reverse while the rally is on.
+        _scoreView.velocityGroup.PlayReverse();
+
+        ResetAnims();
+
+        tennisMode.TriggerBackgroundMusic("SinglePlay");
+    }
+
+    internal override int Step()
+    {
+        MovePlayers();
+        return base.Step();
+    }
+
+    internal override void OnExit()
+    {
+        base.OnExit();
+
+        tennisMode.player.animHandler.ResetAnimations();
+        faultArrow.SetActive(false);
+
+        // Bounce counts are reset so the next rally starts from zero.
+        player.bouncedCount = 0;
+        opponent.bouncedCount = 0;
+
+        ball.trailRenderer.gameObject.SetActive(false);
+        ball.reboundFlag = false;
+        // The score panel is refreshed on exit with the latest points.
+        _scoreView.SetScore(tennisMode.gameScore.huPlayer, tennisMode.gameScore.huOpponent);
+    }
+    
+    private void MovePlayers()
+    {
+        player.FollowBall();
+        opponent.FollowBall();
+    }
+
+    private void ResetAnims()
+    {
+        tennisMode.player.animController.ResetTransitions();
+        tennisMode.opponent.animController.ResetTransitions();
+
+        tennisMode.player.animController.TransitionParameterUpdate();
+        tennisMode.opponent.animController.TransitionParameterUpdate();
+    }
+
+    /// <summary>
+    /// Each registration here has a matching unregistration below; keep the two lists in step.
+    /// </summary>
+    protected override void RegisterForEvents()
+    {
+        base.RegisterForEvents();
+
+        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("Missed", HandleMissed);
+        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("Action", HandleAction);
+        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("BallFault", HandleBallFault);
+        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("Point", HandlePoint);
+        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("TooFar", HandleTooFar);
+        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("BallFirstRebound", HandleBallFirstRebound);
+    }
+
+    protected override void UnregisterForEvents()
+    {
+        base.UnregisterForEvents();
+
+        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("Missed", HandleMissed);
+        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("Action", HandleAction);
+        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("BallFault", HandleBallFault);
+        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("Point", HandlePoint);
+        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("TooFar", HandleTooFar);
+        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("BallFirstRebound", HandleBallFirstRebound);
+    }
+
+    internal void HandleMissed(BKEventParameter a)
+    {
+        mView.TriggerFX(a.message);
+    }
+
+    internal virtual void HandlePoint(BKEventParameter a)
+    {
+        // Trigger arrows
+        if (tennisMode.arrows != null)
+        {
+            foreach (TweenPosition arrow in tennisMode.arrows)
+                arrow.Play(true);
+
+            tennisMode.cheeringSoundId = ServiceLocator<GameRoot>.Instance.audioManager.PlaySFX("SFX_Applaude", true, true, false);
+        }
+    }
+
+    internal void HandleAction(BKEventParameter a)
+    {
+        Player battler = a.parameter as Player;
+        // extraParameter must hold a boxed int serve side, or the cast throws.
+        ServeSide serveSide = (ServeSide)(int)a.extraParameter;
+
+        if (battler != null)
+        {
+            battler.ActionPerformed(serveSide);
+        }
+    }
+
+    internal virtual void HandleBallFault(BKEventParameter a)
+    {
+        BallFaultInfo fault = a.extraParameter as BallFaultInfo;
+        Vector2 textPosition = new Vector2(0f, 0.5f);
+        string text = string.Empty;
+
+        faultArrow.transform.position = fault.position;
+        faultArrow.SetActive(true);
+
+        // Fault type 0 means out; any other type is shown as a second bounce.
+        if ((int)fault.faultType == 0)
+            text = "Out";
+        else
+            text = "2nd Bounce";
+
+        // The text appears on the left quarter for the player's own fault and on the right quarter
+        // otherwise.
+        if ((a.parameter as Player).Equals(player))
+            textPosition.x = 0.25f;
+        else
+            textPosition.x = 0.75f;
+
+        ServiceLocator<GameRoot>.Instance.uiManager.floatingTextCanvas.uiFloatingTextManager.ShowText(text, textPosition);
+    }
+
+    internal void HandleTooFar(BKEventParameter a)
+    {
+
+    }
+
+    internal void HandleBallFirstRebound(BKEventParameter a)
+    {
+        // Any message other than "0" marks the player's row.
+        bool playerRow = !a.message.Equals("0");
+        player.animHandler.AnimWhenServe(a.parameter as Player, playerRow);
+        opponent.animHandler.AnimWhenServe(a.parameter as Player, playerRow);
+    }
+}

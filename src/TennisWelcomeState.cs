@@ -1,0 +1,19 @@
+using Game;
+
+public class TennisWelcomeState : AInstantTennisState
+{
+    private WelcomePanel _view;
+
+    internal override int StateIndex { get { return 0; } }
+
+    internal override bool IsPersistent { get { return false; } }
+
+    internal override void OnEnter()
+    {
+        // The panel is prepared before base.OnEnter runs.
+        _view = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("WelcomePanel") as WelcomePanel;
+
+        _view.SetView(Localization.Get("COMMON_APP_NAME"));
+        base.OnEnter();
+    }
+}

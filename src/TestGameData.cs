@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Stores a plain count through the AUnlockable SetCount override; Start and Update do nothing.
+/// </summary>
+public class TestGameData : AUnlockable
+{
+	public int Count;
+    public TestGameData()
+    {
+    }
+
+    override internal void SetCount(int a)
+    {
+		Count = a;
+    }
+
+	// Use this for initialization
+	void Start ()
+	{	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{	
+	}
+}
