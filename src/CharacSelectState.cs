@@ -23,13 +23,13 @@ internal class CharacSelectState : ATennisMenuState
     internal override void OnEnter()
     {
         base.OnEnter();
-        this.panel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("CharacSelectPanel") as CharacSelectPanel;
-        this.panel3d = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("CharacSelect3DPanel") as CharacSelect3DPanel;
+        this.panel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("CharacSelectPanel") as CharacSelectPanel;
+        this.panel3d = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("CharacSelect3DPanel") as CharacSelect3DPanel;
 
         // Start from the saved character so the carousel, label and lock agree.
-        m_cachedCharIndex = ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedCharacterType;
+        m_cachedCharIndex = ServiceLocator<GameRoot>.Instance.GameDataManager.characterIndex;
 
-        this.panel.SetPreviewSprite(ServiceLocator<GameRoot>.Instance.GameDataManager.CachedSurface.previewSpriteName);
+        this.panel.SetPreviewSprite(ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedField.previewSpriteName);
         // Prefabs are added in GetCharacterDatas order; OnNewSelection passes the carousel index
         // to SelectCharacterDataByIndex.
         this.panel3d.carousel.SetPrefabs(this.SetPrefabList(), m_cachedCharIndex);    
@@ -37,7 +37,7 @@ internal class CharacSelectState : ATennisMenuState
         this.m_cachedPref = ServiceLocator<GameRoot>.Instance.GameDataManager.GetCachedCharacterData();
 
         m_playerProfile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile() as PlayerProfile;
-        m_xpPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("XpPanel") as XpPanel;
+        m_xpPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("XpPanel") as XpPanel;
         m_xpPanel.SetXp(m_playerProfile.GetLevel(), -1, m_playerProfile.savedXp, m_playerProfile.neededXp);
 
         UpdateCharacter();
@@ -48,7 +48,7 @@ internal class CharacSelectState : ATennisMenuState
         base.OnLeave();
 
         // Saved even when the shown character is locked.
-        ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedCharacterType = this.m_cachedCharIndex;
+        ServiceLocator<GameRoot>.Instance.GameDataManager.characterIndex = this.m_cachedCharIndex;
         InstantTennisMenuGameMode gameMode = this._gameMode as InstantTennisMenuGameMode;
         // Hide the lock sprite so it does not carry into the next state.
         gameMode.lockedSprite.gameObject.SetActive(false);
@@ -119,12 +119,12 @@ internal class CharacSelectState : ATennisMenuState
     {
         if (!m_locked)
         {
-            int id = ServiceLocator<GameRoot>.Instance.SFXManager.PlayFromEvent("SFX_Valid");
+            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Valid");
             // In the tutorial, continuing switches to the TV mode through state 2011 instead of
             // the normal flow.
             if (ServiceLocator<GameRoot>.Instance.GameDataManager.IsTutorial())
             {
-                this._gameMode.ExitState.GameModeName = "MenuTvGameMode";
+                this._gameMode.ExitState.GameModeName = "MenuGameMode";
                 this.ChangeState(2011);
             }
             else
@@ -134,7 +134,7 @@ internal class CharacSelectState : ATennisMenuState
         }
         else
         {
-            int id = ServiceLocator<GameRoot>.Instance.SFXManager.PlayFromEvent("SFX_Lock");
+            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Lock");
         }
     }
 
@@ -161,6 +161,6 @@ internal class CharacSelectState : ATennisMenuState
         // Value holds the carousel index as text; int.Parse throws on anything else.
         m_cachedCharIndex = int.Parse(a_args.Value);
         this.UpdateCharacter();
-        int id = ServiceLocator<GameRoot>.Instance.SFXManager.PlayFromEvent("SFX_Slider");
+        int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Slider");
     }
 }

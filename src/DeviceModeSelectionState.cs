@@ -13,7 +13,7 @@ internal class DeviceModeSelectionState : BKMenuState
     protected override void RegisterForEvents()
     {
         base.RegisterForEvents();
-        ServiceLocator<GameRoot>.Instance.EventManager.OnNetworkStatusChange += OnNetworkStatusChanged;
+        ServiceLocator<GameRoot>.Instance.InputManager.OnNetworkStatusChange += OnNetworkStatusChanged;
         ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("UseAsScreen", OnUseAsScreenPressed);
         ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("UseAsController", OnUseAsControllerPressed);
     }
@@ -21,7 +21,7 @@ internal class DeviceModeSelectionState : BKMenuState
     protected override void UnregisterForEvents()
     {
         base.UnregisterForEvents();
-        ServiceLocator<GameRoot>.Instance.EventManager.OnNetworkStatusChange -= OnNetworkStatusChanged;
+        ServiceLocator<GameRoot>.Instance.InputManager.OnNetworkStatusChange -= OnNetworkStatusChanged;
         ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("UseAsScreen", OnUseAsScreenPressed);
         ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("UseAsController", OnUseAsControllerPressed);
     }
@@ -38,7 +38,7 @@ internal class DeviceModeSelectionState : BKMenuState
     protected void OnUseAsScreenPressed(BKEventParameter a_args)
     {
         // The exit state reads this mode name, so it is set before changing to state 2011.
-        _gameMode.ExitState.GameModeName = "MenuTvGameMode";
+        _gameMode.ExitState.GameModeName = "MenuGameMode";
         ChangeState(2011);
     }
 

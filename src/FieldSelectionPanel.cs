@@ -6,13 +6,13 @@ internal class FieldSelectionPanel : CarouselBase
     protected override void Awake()
     {
         // Seed the index from the saved court before base Awake so the carousel opens on it.
-        m_index = ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedSurfaceType;
+        m_index = ServiceLocator<GameRoot>.Instance.GameDataManager.fieldIndex;
         base.Awake();
     }
 
     protected override int GetElementCount()
     {
-        return ServiceLocator<GameRoot>.Instance.GameDataManager.SurfaceCount;
+        return ServiceLocator<GameRoot>.Instance.GameDataManager.FieldCount;
     }
 
     protected override void InitializeElementList()

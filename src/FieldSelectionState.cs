@@ -14,8 +14,8 @@ internal class FieldSelectionState : ATennisMenuState
 	internal override void OnEnter()
     {	
 	    base.OnEnter();
-        _panel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("FieldSelectionPanel") as FieldSelectionPanel;
-        _xpPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("XpPanel") as XpPanel;
+        _panel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("FieldSelectionPanel") as FieldSelectionPanel;
+        _xpPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("XpPanel") as XpPanel;
 
         PlayerProfile profile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile() as PlayerProfile;
 
@@ -33,8 +33,8 @@ internal class FieldSelectionState : ATennisMenuState
         base.OnLeave();
         // Saved on every exit, including to settings or credits, so later states see the
         // carousel's current court.
-        ServiceLocator<GameRoot>.Instance.GameDataManager.CachedSurfaceData = ServiceLocator<GameRoot>.Instance.GameDataManager.GetSurfaceData(_panel.SelectedField);
-        ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedSurfaceType = _panel.SelectedField;
+        ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedField = ServiceLocator<GameRoot>.Instance.GameDataManager.GetFieldAt(_panel.SelectedField);
+        ServiceLocator<GameRoot>.Instance.GameDataManager.fieldIndex = _panel.SelectedField;
     }
 
     protected override void RegisterForEvents()
@@ -75,16 +75,16 @@ internal class FieldSelectionState : ATennisMenuState
 	{
         PlayerProfile profile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile() as PlayerProfile;
         // Checked on continue because the carousel can rest on a locked court.
-        bool locked = ServiceLocator<GameRoot>.Instance.GameDataManager.GetSurfaceData(_panel.SelectedField).IsLocked(profile.GetLevel());
+        bool locked = ServiceLocator<GameRoot>.Instance.GameDataManager.GetFieldAt(_panel.SelectedField).IsLocked(profile.GetLevel());
         if (!locked)
         {
-            int id = ServiceLocator<GameRoot>.Instance.SFXManager.PlayFromEvent("SFX_Valid");
+            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Valid");
             base.OnContinue(a_args);
         }
         else
         {
             // A locked court only plays a sound; the state does not change.
-            int id = ServiceLocator<GameRoot>.Instance.SFXManager.PlayFromEvent("SFX_Lock");
+            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Lock");
         }
 	}
 

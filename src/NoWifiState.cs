@@ -11,7 +11,7 @@ internal class NoWifiState : BKMenuState
     {
         get
         {
-            return ServiceLocator<GameRoot>.Instance.EventManager.IsNetworkAvailable;
+            return ServiceLocator<GameRoot>.Instance.InputManager.IsNetworkAvailable;
         }
     }
 
@@ -20,7 +20,7 @@ internal class NoWifiState : BKMenuState
         base.OnEnter();
 
         // Leave at once if the network is already up, since a status-change event may never come.
-        if (ServiceLocator<GameRoot>.Instance.EventManager.IsNetworkAvailable)
+        if (ServiceLocator<GameRoot>.Instance.InputManager.IsNetworkAvailable)
         {
             ChangeState(OutState.StateId);
         }
@@ -29,13 +29,13 @@ internal class NoWifiState : BKMenuState
     protected override void RegisterForEvents()
     {
         base.RegisterForEvents();
-        ServiceLocator<GameRoot>.Instance.EventManager.OnNetworkStatusChange += OnNetworkStatusChanged;
+        ServiceLocator<GameRoot>.Instance.InputManager.OnNetworkStatusChange += OnNetworkStatusChanged;
     }
 
     protected override void UnregisterForEvents()
     {
         base.UnregisterForEvents();
-        ServiceLocator<GameRoot>.Instance.EventManager.OnNetworkStatusChange -= OnNetworkStatusChanged;
+        ServiceLocator<GameRoot>.Instance.InputManager.OnNetworkStatusChange -= OnNetworkStatusChanged;
     }
 
     protected void OnNetworkStatusChanged(bool a_isConnected)

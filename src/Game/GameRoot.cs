@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// The start of the game: Awake builds the managers and enters the first game mode; Update
+    /// ticks them every frame.
+    /// </summary>
+    public class GameRoot : MonoBehaviour
+    {
+        /// <summary>
+        /// The app: "InstantTennisMenuGameMode" on the TV, "MenuDeviceGameMode" on the phone.
+        /// </summary>
+        public string firstGameMode = "InstantTennisMenuGameMode";
+
+        /// <summary>
+        /// Where the player's profile is kept between runs.
+        /// </summary>
+        public string profilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TennisGame", "profile.txt");
+
+        internal InputManager InputManager;
+        internal UIManager uiManager;
+        internal AudioManager audio;
+        internal GameManager gameManager;
+        internal DataManager DataManager;
+        internal GameSetupData GameDataManager;
+
+        private void Awake()
+        {
+            ServiceLocator<GameRoot>.Instance = this;
+            GameDataManager = new GameSetupData();
+            GameDataManager.Load(Path.Combine(AppContext.BaseDirectory, "GameData.txt"));
+            DataManager = new DataManager(profilePath);
+            InputManager = new InputManager();
+            audio = new AudioManager(transform);
+            uiManager = new UIManager(transform);
+            gameManager = new GameManager(transform);
+            gameManager.SwitchMode(firstGameMode);
+        }
+
+        private void Update()
+        {
+            InputManager.Update();
+        }
+    }
+}

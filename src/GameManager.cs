@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The game modes, each with its states and their out states, and the one being played.
+/// </summary>
+internal class GameManager
+{
+    private Transform m_root;
+    private Dictionary<string, BKMenuGameMode> m_modes = new Dictionary<string, BKMenuGameMode>();
+    private BKMenuGameMode m_currentMode;
+
+    internal GameManager(Transform a_parent)
+    {
+        m_root = a_parent;
+
+        InstantTennisMenuGameMode menu = AddMode<InstantTennisMenuGameMode>();
+        menu.AddState<TosState>(0);
+        menu.AddState<FieldSelectionState>(1);
+        menu.AddState<CharacSelectState>(2);
+        menu.AddState<InputSelectionState>(2011);
+        menu.AddState<SnapShotState>(1);
+        menu.AddState<MenuPanelState>(0).SetPanel(4, "SettingsPanel");
+        menu.AddState<MenuPanelState>(0).SetPanel(5, "MoreGamesPanel");
+        menu.AddState<MenuPanelState>(0).SetPanel(1002, "CreditsPanel");
+        menu.ExitState.GameModeName = "TennisGameMode";
+
+        MenuDeviceGameMode device = AddMode<MenuDeviceGameMode>();
+        device.AddState<NoWifiState>(1);
+        device.AddState<DeviceModeSelectionState>(2);
+        device.AddState<DeviceCalibrationState>(3);
+
+        // The TV's room, where the phones join.
+        AddMode<MenuGameMode>().AddState<MenuPanelState>(0).SetPanel(0, "TvRoomPanel");
+    }
+
+    /// <summary>
+    /// The mode of that type, whether it is being played or not.
+    /// </summary>
+    internal T GetGameMode<T>() where T : BKMenuGameMode
+    {
+        if (m_currentMode is T)
+        {
+            return (T)m_currentMode;
+        }
+        foreach (BKMenuGameMode mode in m_modes.Values)
+        {
+            if (mode is T)
+            {
+                return (T)mode;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Leaves the current mode and enters the one registered under that name.
+    /// </summary>
+    internal void SwitchMode(string a_name)
+    {
+        BKMenuGameMode mode;
+        if (!m_modes.TryGetValue(a_name, out mode))
+        {
+            Debug.LogError("no game mode " + a_name);
+            return;
+        }
+        if (m_currentMode != null)
+        {
+            m_currentMode.OnExitMode();
+            m_currentMode.gameObject.SetActive(false);
+        }
+        m_currentMode = mode;
+        mode.gameObject.SetActive(true);
+        mode.OnEnterMode();
+    }
+
+    private T AddMode<T>() where T : BKMenuGameMode
+    {
+        GameObject modeObject = new GameObject(typeof(T).Name);
+        modeObject.transform.parent = m_root;
+        T mode = modeObject.AddComponent<T>();
+        modeObject.SetActive(false);
+        m_modes[typeof(T).Name] = mode;
+        return mode;
+    }
+}

@@ -1,0 +1,95 @@
+// Stand-in for the Unity engine: Input (touches, gyroscope, acceleration, keys, axes), fed by the host.
+using System.Collections.Generic;
+
+namespace UnityEngine;
+
+public enum KeyCode
+{
+    Return = 13,
+    Escape = 27,
+    Space = 32,
+}
+
+public enum TouchPhase
+{
+    Began,
+    Moved,
+    Stationary,
+    Ended,
+    Canceled,
+}
+
+public struct Touch
+{
+    public int fingerId;
+    public Vector2 position;
+    public Vector2 deltaPosition;
+    public TouchPhase phase;
+}
+
+/// <summary>Values the host sets; nothing is measured.</summary>
+public class Gyroscope
+{
+    public Quaternion attitude = Quaternion.identity;
+    public Vector3 rotationRate;
+    public Vector3 rotationRateUnbiased;
+    public Vector3 userAcceleration;
+    public Vector3 gravity;
+    public bool enabled;
+}
+
+public static class Input
+{
+    private static Touch[] s_touches = new Touch[0];
+    private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+    private static readonly HashSet<KeyCode> s_now = new HashSet<KeyCode>();
+    private static readonly HashSet<KeyCode> s_before = new HashSet<KeyCode>();
+    private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+
+    public static Gyroscope gyro { get; private set; } = new Gyroscope();
+    public static Vector3 acceleration { get; private set; }
+    public static Touch[] touches => (Touch[])s_touches.Clone();
+    public static int touchCount => s_touches.Length;
+
+    public static Touch GetTouch(int index) => s_touches[index];
+    public static bool GetKey(KeyCode key) => s_now.Contains(key);
+    public static bool GetKeyDown(KeyCode key) => s_now.Contains(key) && !s_before.Contains(key);
+    public static bool GetKeyUp(KeyCode key) => !s_now.Contains(key) && s_before.Contains(key);
+
+    public static float GetAxis(string axisName) => s_axes.TryGetValue(axisName, out float value) ? value : 0f;
+
+    /// <summary>Host-facing: the touches of the coming frames, kept until set again.</summary>
+    public static void SetTouches(params Touch[] a_touches) => s_touches = a_touches ?? new Touch[0];
+
+    public static void SetAcceleration(Vector3 a_acceleration) => acceleration = a_acceleration;
+
+    /// <summary>Host-facing: the key is read as held from the next frame on; Down/Up last that one frame.</summary>
+    public static void SetKey(KeyCode a_key, bool a_down)
+    {
+        if (a_down)
+            s_held.Add(a_key);
+        else
+            s_held.Remove(a_key);
+    }
+
+    public static void SetAxis(string a_axisName, float a_value) => s_axes[a_axisName] = a_value;
+
+    internal static void Latch()
+    {
+        s_before.Clear();
+        s_before.UnionWith(s_now);
+        s_now.Clear();
+        s_now.UnionWith(s_held);
+    }
+
+    internal static void Clear()
+    {
+        s_touches = new Touch[0];
+        s_held.Clear();
+        s_now.Clear();
+        s_before.Clear();
+        s_axes.Clear();
+        acceleration = Vector3.zero;
+        gyro = new Gyroscope();
+    }
+}
