@@ -26,6 +26,7 @@ namespace Game
         internal GameManager gameManager;
         internal DataManager DataManager;
         internal GameSetupData GameDataManager;
+        internal AmazonStoreBase store;
 
         private void Awake()
         {
@@ -37,6 +38,8 @@ namespace Game
             audio = new AudioManager(transform);
             uiManager = new UIManager(transform);
             gameManager = new GameManager(transform);
+            // The game names no item to sell.
+            store = AmazonIAPManager.isPresent ? new AmazonStoreListener(new string[0]) : new AmazonStoreFallback(new string[0]);
             gameManager.SwitchMode(firstGameMode);
         }
 
