@@ -15,8 +15,8 @@ internal class ASwipeController : AHumanController
 
 	protected override void Start()
 	{
-		marker.GetComponent<BallTarget>().SetTint(player.controls.shootFxColor);
-		touchPanel = ServiceLocator<GameRoot>.Instance.panelManager.FindPanel("TouchGameplayPanel") as TouchGameplayPanel;
+		marker.GetComponent<BallTarget>().SetTint(player.model.color);
+		touchPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("TouchGameplayPanel") as TouchGameplayPanel;
 		
 		swipeManager.onSwipeStarted += OnSwipeStart;
 		swipeManager.onSwipeEnded += OnSwipeEnd;
@@ -29,12 +29,12 @@ internal class ASwipeController : AHumanController
 	protected override void UpdateMarker()
 	{
 		// Keep the marker while the ball comes this player's way
-		if (ball.IsHeadingTowards(player.transform.position, false) && !ball.isHeadingTowardsPlayer && !ball.passedNet && player.isHumanAndActive)
+		if (ball.IsShootable(player.transform.position, false) && !ball.ready && !ball.pointOver && player.isHumanAndActive)
 		{
 			return;
 		}
 
-		if (marker.gameObject.activeSelf && (ball.hitCount != 0 || player.isHumanAndActive))
+		if (marker.gameObject.activeSelf && (ball.ReboundCount != 0 || player.isHumanAndActive))
 		{
 			marker.gameObject.SetActive(false);
 		}
@@ -43,11 +43,11 @@ internal class ASwipeController : AHumanController
 	protected virtual void OnSwipeStart(TrackedSwipe a_swipe)
 	{
 		currentSwipe = a_swipe;
-		if (ball.isHeadingTowardsPlayer)
+		if (ball.ready)
 		{
 			// A swipe starting on an incoming ball fires a straight shot at once; its end fires a
 			// second event.
-			ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, ServeSide.STRAIGHT));
+			ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, ServeSide.STRAIGHT));
 		}
 	}
 	
@@ -74,13 +74,13 @@ internal class ASwipeController : AHumanController
 			swipeTargetZ = target.z;
 
 			// Forehand or backhand
-			if (!ball.isHeadingTowardsPlayer)
+			if (!ball.ready)
 			{
-				ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, player.shootType));
+				ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, player.shootType));
 			}
 			else
 			{
-				ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, ServeSide.STRAIGHT));
+				ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, ServeSide.STRAIGHT));
 			}
 
 			if (player.isHumanAndActive)
@@ -88,7 +88,7 @@ internal class ASwipeController : AHumanController
 				marker.gameObject.SetActive(true);
 
 				float markerStrength = Mathf.Lerp(player.court.botLeft.x, player.court.topLeft.x, m_timingScore);
-				marker.transform.position = new Vector3(markerStrength, marker.transform.position.y, ZAxisValue());
+				marker.transform.position = new Vector3(markerStrength, marker.transform.position.y, GetSwipeZ());
 			}
 		}
 	}

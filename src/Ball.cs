@@ -161,13 +161,13 @@ internal class Ball : MonoBehaviour
 		if (m_awaitingService)
 		{
 			if (!m_pointScored && m_pointDelay > timePoint)
-				ServiceLocator<GameRoot>.Instance.events.PushEvent("RequestService");
+				ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("RequestService");
 			// While waiting for the serve, the flight, bounce and scoring logic below is skipped.
 			return;
 		}
 
 		if (m_gameMode == null)
-			m_gameMode = ServiceLocator<GameRoot>.Instance.gameModes.GetCurrent<TennisGameMode>();
+			m_gameMode = ServiceLocator<GameRoot>.Instance.gameManager.GetGameMode<TennisGameMode>();
 
 		Vector3 velocity = Vector3.zero;
 		if (m_flying && !m_pointScored)
@@ -200,7 +200,7 @@ internal class Ball : MonoBehaviour
 			
 			if (m_isService)
 			{		    				    	
-				if (iPlayer.servingArea.IsInServiceBox(transform.position, iPlayer.opponentServingSide))
+				if (iPlayer.court.IsInServiceBox(transform.position, iPlayer.opponentServingSide))
 				{		    					
 					// Service is IN				
 					iPlayer.swingCounter = 0;		    				
@@ -241,7 +241,7 @@ internal class Ball : MonoBehaviour
 			// Setting m_awaitingService stops this branch, but RequestService may fire later
 			// because m_pointScored stays set.
 			m_awaitingService = true;
-			ServiceLocator<GameRoot>.Instance.events.PushEvent("SetFinished", new BKEventParameter{data = iWinnerPoint});
+			ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("SetFinished", new BKEventParameter{extraParameter = iWinnerPoint});
 		}
 	}
 
@@ -309,8 +309,8 @@ internal class Ball : MonoBehaviour
 	void OnFirstRebound(bool isInside)
 	{
 		BKEventParameter newParameter = new BKEventParameter
-		{player = iPlayer, info = isInside ? "1" : "0"};
-		ServiceLocator<GameRoot>.Instance.events.PushEvent("BallFirstRebound", newParameter);
+		{parameter = iPlayer, Value = isInside ? "1" : "0"};
+		ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("BallFirstRebound", newParameter);
 	}
 
 	Vector3 UpdatePosition()
@@ -404,8 +404,8 @@ internal class Ball : MonoBehaviour
 		// tutorial difficulties.
 		if(shotsRemaining > 0)
 		{
-			if(ServiceLocator<GameRoot>.Instance.gameModes.currentDifficulty <= m_gameMode.maxTutoDifficulty)
-				ServiceLocator<GameRoot>.Instance.ui.hud.uiFloatingTextManager.ShowText(Localization.Get("GAME_TOO_FAR"), GeometryUtil.CenterPivot);
+			if(ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_gameMode.maxTutoDifficulty)
+				ServiceLocator<GameRoot>.Instance.uiManager.floatingTextCanvas.uiFloatingTextManager.ShowText(Localization.Get("GAME_TOO_FAR"), GeometryUtil.CenterPivot);
 		}
 		
 		shotsRemaining = 0;
@@ -415,7 +415,7 @@ internal class Ball : MonoBehaviour
 		m_pointDelay = 0;
 		pointEndPosition = transform.position;
 
-		ServiceLocator<GameRoot>.Instance.events.PushEvent("Point", new BKEventParameter{data = winner});
+		ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Point", new BKEventParameter{extraParameter = winner});
 	}
 
 
@@ -590,11 +590,11 @@ internal class Ball : MonoBehaviour
 		switch(a_faultType)
 		{
 		case BallFaultType.OUT:
-			ServiceLocator<GameRoot>.Instance.audio.CreateSfx("SFX_Out");
+			ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Out");
 			break;
 		}
 		
-		ServiceLocator<GameRoot>.Instance.events.PushEvent("BallFault", new BKEventParameter{data = new BallFaultInfo(a_faultType, transform.position), player = a_player});
+		ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("BallFault", new BKEventParameter{extraParameter = new BallFaultInfo(a_faultType, transform.position), parameter = a_player});
 	}
 	#endregion
 	#region SERVICE TRAJECTORY
@@ -908,7 +908,7 @@ internal class Ball : MonoBehaviour
 	
 	internal bool IsInsideCourt
 	{
-		get { return GeometryUtil.IsInArea(strikePoint, iPlayer.servingArea.botLeft, iPlayer.servingArea.topRight); }
+		get { return GeometryUtil.IsInArea(strikePoint, iPlayer.court.botLeft, iPlayer.court.topRight); }
 	}
 	
 	internal bool IsServiceLanding
@@ -982,7 +982,7 @@ internal class Ball : MonoBehaviour
 	{
 		get 
 		{
-			return IsShootable(m_gameMode.player.transform.position, false) && !ready && !pointOver && m_gameMode.player.iCanSlow;
+			return IsShootable(m_gameMode.player.transform.position, false) && !ready && !pointOver && m_gameMode.player.isHumanAndActive;
 		}
 	}
 	
@@ -990,7 +990,7 @@ internal class Ball : MonoBehaviour
 	{
 		get 
 		{
-			return IsShootable(m_gameMode.opponent.transform.position, false) && !ready && !pointOver && m_gameMode.opponent.iCanSlow;
+			return IsShootable(m_gameMode.opponent.transform.position, false) && !ready && !pointOver && m_gameMode.opponent.isHumanAndActive;
 		}
 	}
 

@@ -23,9 +23,9 @@ public class Character : MonoBehaviour
     public void OnStep()
     {
         // Step sounds play only while the pawn moves, so animation steps when idle stay silent.
-        if (player.Pawn.isMoving)
+        if (player.movement.isPlannerActive)
         {
-            ServiceLocator<GameRoot>.Instance.Sound.ActivateSound("SFX_Step", player.gameObject);
+            ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Step", player.gameObject);
         }
     }
 

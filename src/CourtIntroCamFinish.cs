@@ -17,7 +17,7 @@ public class CourtIntroCamFinish : StateMachineBehaviour {
 			{
 				_didFireEvent = true;
 				// Fired once per state run; another pass through the state will not fire it again.
-				ServiceLocator<GameRoot>.Instance.events.PushEvent(BKEventType.Next);
+				ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent(BKEventType.Next);
 			}
 		}
 	}

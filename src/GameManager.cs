@@ -31,6 +31,16 @@ internal class GameManager
         device.AddState<DeviceCalibrationState>(3);
 
         // The TV's room, where the phones join.
+        // Play again goes from the result to the countdown, the first state of id 0 after it.
+        TennisGameMode match = AddMode<TennisGameMode>();
+        match.AddState<TennisWelcomeState>(5);
+        match.AddState<TennisIntroState>(0);
+        match.AddState<ATennisResultState>(0);
+        match.AddState<TennisBeginState>(1);
+        match.AddState<SoloServiceState>(2);
+        match.AddState<TennisPlayState>(3);
+        match.AddState<TennisDisplayScoreState>(1);
+
         AddMode<MenuGameMode>().AddState<MenuPanelState>(0).SetPanel(0, "TvRoomPanel");
     }
 

@@ -75,7 +75,7 @@ internal class IAController : AController
                 curTime = 0f;
             }
         }
-        else if (player.playerState == ServePhase.Receive && (ball.distanceCoef > 0.5f ))
+        else if (player.playerState == ServePhase.Receive && (ball.ServiceProgress > 0.5f ))
         {
 			FireEvent(true);
         }
@@ -86,11 +86,11 @@ internal class IAController : AController
     /// </summary>
     private void Playing()
     {
-        if (ball.IsHeadingTowards(player.transform.position, false))
+        if (ball.IsShootable(player.transform.position, false))
         {
             // hasCu limits the rally decision to one per incoming ball; it is cleared only when
             // this player is not active.
-            if (!ball.passedNet && !hasCu)
+            if (!ball.pointOver && !hasCu)
             {
                 hasCu = true;
                 minTime = 0;
@@ -119,7 +119,7 @@ internal class IAController : AController
 		{
             // Computer timing stays in 0..0.8 and never reaches a maximum-strength score.
             m_timingScore = Random.Range(0f, 0.8f);
-			ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, player.shootType));
+			ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, player.shootType));
 		}
 	}
     
@@ -143,7 +143,7 @@ internal class IAController : AController
 
     internal override PlayerData GetPlayerData()
     {
-        return ServiceLocator<GameRoot>.Instance.campaignManager.GetGameMode<TennisGameMode>().gameplay.polarBearData;
+        return ServiceLocator<GameRoot>.Instance.gameManager.GetGameMode<TennisGameMode>().gameplay.polarBearData;
     }
 
     internal override void SetAIData(MatchInfo a_data)
@@ -177,7 +177,7 @@ internal class IAController : AController
             }
             // Aims from the human's position, not the computer's own.
             posTarget = playerController.transform.position + (dirTarget * distArea);
-            sms = GeometryUtil.HeightCorrected(GeometryUtil.HeightCorrected(GeometryUtil.HeightSuppressed(posTarget), ball.transform.position, ball), ball.height);
+            sms = GeometryUtil.WithHeight(GeometryUtil.Flatten(posTarget), ball.ballRadius);
             succesTargetPos = clampInsideCourt ? player.court.IsInsideCourt(sms, player.courtSide) : player.court.IsInsideAnotherCourt(sms);
             // After the 11th rejected try falls back to the base target so the loop cannot spin
             // forever.
@@ -191,7 +191,7 @@ internal class IAController : AController
 
     private float GenerateRandomAngle()
     {
-        Vector3 vectToBall = GeometryUtil.HeightCorrected(ball.transform.position - player.opponent.transform.position);
+        Vector3 vectToBall = GeometryUtil.Flatten(ball.transform.position - player.opponent.transform.position);
         Vector3 opponentToSelf = new Vector3(player.transform.position.x - player.opponent.transform.position.x, 0, 0);
 
         float baseAngle = Vector3.Angle(vectToBall, opponentToSelf);
@@ -250,7 +250,7 @@ internal class IAController : AController
         float cos = Mathf.Cos(angle);
         float sin = Mathf.Sin(angle);
         float ratio = Random.value;
-        return GeometryUtil.HeightSuppressed(m_player.transform.position) + new Vector2(cos * iaData.targetRangeMax * ratio, sin * iaData.targetRangeMax * ratio);
+        return GeometryUtil.ToGroundPlane(m_player.transform.position) + new Vector2(cos * iaData.targetRangeMax * ratio, sin * iaData.targetRangeMax * ratio);
     }
 
     internal override void ResetState ()

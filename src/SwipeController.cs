@@ -20,7 +20,7 @@ internal class SwipeController : ASwipeController
 		// new touch.
 		base.OnSwipeStart(a_swipe);
 
-		touchPanel.arrowFeedback.SetAngle(a_swipe.StartPosition);
+		touchPanel.arrowFeedback.SetAngle(AngleForSwipe(a_swipe, false));
 		touchPanel.ClampShootDirection(a_swipe.StartPosition);
 	}
 
@@ -89,8 +89,8 @@ internal class SwipeController : ASwipeController
 		base.OnEnterShootRange();
 		// Shoot arrow hints appear only in modes whose difficulty is at or below the tutorial
 		// ceiling.
-		if (ServiceLocator<GameRoot>.Instance.gameModes.currentGameMode.associatedDifficulty <= gameController.maxTutoDifficulty)
-			gameController.hints.ShowShootArrowHints();
+		if (ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
+			m_topLevelManager.hints.ShowShootArrowHints();
 	}
 
 	// Tennis specific rules on exiting shoot range
@@ -98,7 +98,7 @@ internal class SwipeController : ASwipeController
 	{		
 		base.OnExitShootRange();
 		// This uses the same difficulty test as on entering, so hints shown there get hidden here.
-		if (ServiceLocator<GameRoot>.Instance.gameModes.currentGameMode.associatedDifficulty <= gameController.maxTutoDifficulty)
-			gameController.hints.HideShootArrowHints();
+		if (ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
+			m_topLevelManager.hints.HideShootArrowHints();
 	}
 }

@@ -8,7 +8,7 @@ internal class TennisBeginState : AInstantTennisState
     private BeginPanel _view;
     private float _timer;
     
-    internal override int StateIndex { get { return 0; } }
+    internal override int StateId { get { return 0; } }
 
     internal override void OnEnter ()
     {
@@ -19,7 +19,7 @@ internal class TennisBeginState : AInstantTennisState
         _view.SetCountdown(countdownDuration);
     }
 
-    internal override int Step ()
+    internal override int GetNextState()
     {
         _timer += Time.deltaTime;
         // The shown number rounds up, so a 3-second countdown shows 3, 2 and 1, and the state
@@ -27,14 +27,14 @@ internal class TennisBeginState : AInstantTennisState
         _view.SetCountdown(Mathf.CeilToInt(countdownDuration-_timer));
         if (_timer > countdownDuration)
         {
-            return OutState.Next;
+            return OutState.StateId;
         }
 
-        return base.Step ();
+        return base.GetNextState();
     }
 
-    internal override void OnExit ()
+    internal override void OnLeave()
     {
-        base.OnExit ();
+        base.OnLeave();
     }
 }

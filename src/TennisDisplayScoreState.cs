@@ -10,7 +10,7 @@ public class TennisDisplayScoreState : AInstantTennisState
     private string _playerScore;
     private string _opponentScore;
   
-    internal override int StateIndex { get { return 3; } }
+    internal override int StateId { get { return 3; } }
 
     internal override void OnEnter()
     {
@@ -69,7 +69,7 @@ public class TennisDisplayScoreState : AInstantTennisState
         tennisMode.player.PreparingServe();
     }
 
-    internal override int Step()
+    internal override int GetNextState()
     {
         // After the timeout, a finished match goes straight to state 4 and any other result goes
         // on to the next serve.
@@ -77,15 +77,15 @@ public class TennisDisplayScoreState : AInstantTennisState
         {
             if (tennisMode.IsMatchOver())
             {
-                GoAwayTo(4);
+                ChangeState(4);
             }
             else
             {
-                return OutState.Next;
+                return OutState.StateId;
             }
         }
 
-        return base.Step();
+        return base.GetNextState();
     }
 
     internal override void OnPostEnter()
@@ -95,9 +95,9 @@ public class TennisDisplayScoreState : AInstantTennisState
         ServiceLocator<GameRoot>.Instance.uiManager.DeactivatePanel("DisplayScorePanel");
     }
 
-    internal override void OnExit ()
+    internal override void OnLeave()
     {
-        base.OnExit();
+        base.OnLeave();
         _view.SetMiddleText(string.Empty);
         if (tennisMode.cheeringSoundId != -1)
         {
@@ -105,7 +105,7 @@ public class TennisDisplayScoreState : AInstantTennisState
             // three points.
             if (!IsWinnerPlayerOne())
             {
-                ServiceLocator<GameRoot>.Instance.audioManager.StopSFXLoop(tennisMode.cheeringSoundId, true);
+                ServiceLocator<GameRoot>.Instance.audio.StopSFXLoop(tennisMode.cheeringSoundId, true);
                 tennisMode.cheeringSoundId = -1;
             }
         }

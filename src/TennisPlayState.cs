@@ -26,7 +26,7 @@ internal class TennisPlayState : AInstantTennisState
 
     internal override bool AllowsRally { get { return true; } }
 
-    internal override int StateIndex { get { return 2; } }
+    internal override int StateId { get { return 2; } }
     
     internal override void OnEnter()
     {
@@ -52,15 +52,15 @@ internal class TennisPlayState : AInstantTennisState
         tennisMode.TriggerBackgroundMusic("SinglePlay");
     }
 
-    internal override int Step()
+    internal override int GetNextState()
     {
         MovePlayers();
-        return base.Step();
+        return base.GetNextState();
     }
 
-    internal override void OnExit()
+    internal override void OnLeave()
     {
-        base.OnExit();
+        base.OnLeave();
 
         tennisMode.player.animHandler.ResetAnimations();
         faultArrow.SetActive(false);
@@ -83,11 +83,11 @@ internal class TennisPlayState : AInstantTennisState
 
     private void ResetAnims()
     {
-        tennisMode.player.animController.ResetTransitions();
-        tennisMode.opponent.animController.ResetTransitions();
+        tennisMode.player.animHandler.ResetTransitions();
+        tennisMode.opponent.animHandler.ResetTransitions();
 
-        tennisMode.player.animController.TransitionParameterUpdate();
-        tennisMode.opponent.animController.TransitionParameterUpdate();
+        tennisMode.player.animHandler.TransitionParameterUpdate();
+        tennisMode.opponent.animHandler.TransitionParameterUpdate();
     }
 
     /// <summary>
@@ -97,29 +97,29 @@ internal class TennisPlayState : AInstantTennisState
     {
         base.RegisterForEvents();
 
-        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("Missed", HandleMissed);
-        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("Action", HandleAction);
-        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("BallFault", HandleBallFault);
-        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("Point", HandlePoint);
-        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("TooFar", HandleTooFar);
-        ServiceLocator<GameRoot>.Instance.eventManager.RegisterEvent("BallFirstRebound", HandleBallFirstRebound);
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("Missed", HandleMissed);
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("Action", HandleAction);
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("BallFault", HandleBallFault);
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("Point", HandlePoint);
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("TooFar", HandleTooFar);
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("BallFirstRebound", HandleBallFirstRebound);
     }
 
     protected override void UnregisterForEvents()
     {
         base.UnregisterForEvents();
 
-        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("Missed", HandleMissed);
-        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("Action", HandleAction);
-        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("BallFault", HandleBallFault);
-        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("Point", HandlePoint);
-        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("TooFar", HandleTooFar);
-        ServiceLocator<GameRoot>.Instance.eventManager.UnregisterEvent("BallFirstRebound", HandleBallFirstRebound);
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("Missed", HandleMissed);
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("Action", HandleAction);
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("BallFault", HandleBallFault);
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("Point", HandlePoint);
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("TooFar", HandleTooFar);
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("BallFirstRebound", HandleBallFirstRebound);
     }
 
     internal void HandleMissed(BKEventParameter a)
     {
-        mView.TriggerFX(a.message);
+        mView.TriggerFX(a.Value);
     }
 
     internal virtual void HandlePoint(BKEventParameter a)
@@ -130,7 +130,7 @@ internal class TennisPlayState : AInstantTennisState
             foreach (TweenPosition arrow in tennisMode.arrows)
                 arrow.Play(true);
 
-            tennisMode.cheeringSoundId = ServiceLocator<GameRoot>.Instance.audioManager.PlaySFX("SFX_Applaude", true, true, false);
+            tennisMode.cheeringSoundId = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Applaude", true, true, false);
         }
     }
 
@@ -179,7 +179,7 @@ internal class TennisPlayState : AInstantTennisState
     internal void HandleBallFirstRebound(BKEventParameter a)
     {
         // Any message other than "0" marks the player's row.
-        bool playerRow = !a.message.Equals("0");
+        bool playerRow = !a.Value.Equals("0");
         player.animHandler.AnimWhenServe(a.parameter as Player, playerRow);
         opponent.animHandler.AnimWhenServe(a.parameter as Player, playerRow);
     }

@@ -4,7 +4,7 @@ public class TennisWelcomeState : AInstantTennisState
 {
     private WelcomePanel _view;
 
-    internal override int StateIndex { get { return 0; } }
+    internal override int StateId { get { return 0; } }
 
     internal override bool IsPersistent { get { return false; } }
 
@@ -13,7 +13,7 @@ public class TennisWelcomeState : AInstantTennisState
         // The panel is prepared before base.OnEnter runs.
         _view = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("WelcomePanel") as WelcomePanel;
 
-        _view.SetView(Localization.Get("COMMON_APP_NAME"));
+        _view.ForceTextOnPlayerName(Localization.Get("COMMON_APP_NAME"));
         base.OnEnter();
     }
 }

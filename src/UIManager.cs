@@ -7,6 +7,14 @@ using UnityEngine;
 /// </summary>
 internal class UIManager
 {
+    /// <summary>
+    /// Panels whose class has another name.
+    /// </summary>
+    private static readonly Dictionary<string, Type> s_panelTypes = new Dictionary<string, Type>
+    {
+        { "TennisGameplayPanel", typeof(MotionGameplayPanel) },
+    };
+
     private Transform m_root;
     private Dictionary<string, BKPanel> m_panels = new Dictionary<string, BKPanel>();
 
@@ -29,7 +37,11 @@ internal class UIManager
         BKPanel panel;
         if (!m_panels.TryGetValue(a_name, out panel))
         {
-            Type panelType = Type.GetType(a_name);
+            Type panelType;
+            if (!s_panelTypes.TryGetValue(a_name, out panelType))
+            {
+                panelType = Type.GetType(a_name);
+            }
             if (panelType == null || !typeof(BKPanel).IsAssignableFrom(panelType))
             {
                 panelType = typeof(BKMenuPanel);

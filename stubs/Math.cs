@@ -169,6 +169,7 @@ public static class Mathf
     public const float Rad2Deg = 180f / PI;
 
     public static float Abs(float f) => Math.Abs(f);
+    public static float Sign(float f) => f >= 0f ? 1f : -1f;
     public static float Min(float a, float b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;

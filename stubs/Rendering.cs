@@ -180,6 +180,9 @@ public class Animator : Behaviour
 {
     public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 
+    /// <summary>Seconds the current clip lasts; normalizedTime advances by the frame time over it.</summary>
+    public float clipLength = 1f;
+
     [NonSerialized]
     public AnimatorStateInfo stateInfo;
 
@@ -196,6 +199,7 @@ public class Animator : Behaviour
 
     internal void Step()
     {
+        stateInfo.normalizedTime += Time.deltaTime / clipLength;
         foreach (StateMachineBehaviour behaviour in behaviours.ToArray())
         {
             if (m_entered.Add(behaviour))

@@ -19,6 +19,7 @@ internal sealed class GameRun : IDisposable
     internal GameRun(string a_firstGameMode, string a_profile = null)
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(1);
         Console.SetOut(m_output);
         ProfilePath = Path.Combine(Path.GetTempPath(), "tennis-test-" + Guid.NewGuid().ToString("N") + ".txt");
         if (a_profile != null)
@@ -42,6 +43,31 @@ internal sealed class GameRun : IDisposable
     internal BKMenuState State
     {
         get { return Root.gameManager.GetGameMode<BKMenuGameMode>().GetCurrentState(); }
+    }
+
+    /// <summary>
+    /// Runs frames until the state of that type is entered, at most the given count.
+    /// </summary>
+    internal void FramesUntil<T>(int a_maxFrames) where T : BKMenuState
+    {
+        for (int i = 0; i < a_maxFrames && !(State is T); i++)
+        {
+            Frames(1);
+        }
+        Assert.IsType<T>(State);
+    }
+
+    /// <summary>
+    /// A finger put down, moved by that many pixels and lifted, a frame each.
+    /// </summary>
+    internal void Swipe(float a_dx, float a_dy)
+    {
+        Vector2 start = new Vector2(640f, 100f);
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = start });
+        Frames(1);
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = start + new Vector2(a_dx, a_dy) });
+        Frames(1);
+        Input.SetTouches();
     }
 
     internal void Frames(int a_count)

@@ -32,7 +32,8 @@ namespace Game
         /// <summary>
         /// Reads the courts and the characters, one a line:
         /// "field,name,preview sprite,level to unlock,difficulty" or
-        /// "character,name,face sprite,level to unlock".
+        /// "character,name,face sprite,level to unlock", and "speeds," the ball's speed for each
+        /// difficulty.
         /// </summary>
         internal void Load(string a_path)
         {
@@ -47,6 +48,14 @@ namespace Game
                     field.levelRequiredToUnlock = int.Parse(cells[3], CultureInfo.InvariantCulture);
                     field.associatedDifficulty = int.Parse(cells[4], CultureInfo.InvariantCulture);
                     fields.Add(field);
+                }
+                else if (cells[0] == "speeds")
+                {
+                    speeds = new float[cells.Length - 1];
+                    for (int i = 1; i < cells.Length; i++)
+                    {
+                        speeds[i - 1] = float.Parse(cells[i], CultureInfo.InvariantCulture);
+                    }
                 }
                 else if (cells[0] == "character")
                 {

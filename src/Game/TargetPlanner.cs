@@ -39,11 +39,11 @@ namespace Game
 			get
 			{
 				Vector3 vector;
-				if (!player.dqq)
+				if (!player.isHumanAndActive)
 				{
 					// When the flag is false the player returns to its stay position instead of
 					// chasing the reception point.
-					vector = player.cib.StayPosition;
+					vector = player.court.StayPosition;
 				}
 				else
 				{

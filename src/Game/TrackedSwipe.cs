@@ -72,5 +72,15 @@ namespace Game
 			latestPosition = a_pos;
 			latestTicks = a_timestamp;
 		}
+
+		/// <summary>
+		/// The finger left the screen there and then.
+		/// </summary>
+		internal void SetEnd(Vector2 a_pos, long a_timestamp)
+		{
+			releasePosition = a_pos;
+			releaseTicks = a_timestamp;
+			released = true;
+		}
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Game
 {
-	internal class TrajectoryTracker
+	internal partial class TrajectoryTracker
 	{
 		private Player player;
 
@@ -53,12 +53,12 @@ namespace Game
 
 		internal float ProjectedY => baseY + NormalizedDistance * slopeY;
 
-		internal float ScreenDistance => Vector2.Distance(GeometryUtil.cli(originPoint), GeometryUtil.cli(targetPoint));
+		internal float ScreenDistance => Vector2.Distance(GeometryUtil.ToGroundPlane(originPoint), GeometryUtil.ToGroundPlane(targetPoint));
 
 		/// <summary>
 		/// Divides by the court's bottom-centre to top-left span, so distance is in court units; a
 		/// zero span gives infinity or NaN.
 		/// </summary>
-		internal float NormalizedDistance => ScreenDistance / Vector3.Distance(player.cib.botCenter, player.cib.topLeft);
+		internal float NormalizedDistance => ScreenDistance / Vector3.Distance(player.court.botCenter, player.court.topLeft);
 	}
 }
