@@ -58,8 +58,15 @@ public static class Input
 
     public static float GetAxis(string axisName) => s_axes.TryGetValue(axisName, out float value) ? value : 0f;
 
-    /// <summary>Host-facing: the touches of the coming frames, kept until set again.</summary>
-    public static void SetTouches(params Touch[] a_touches) => s_touches = a_touches ?? new Touch[0];
+    private static bool s_touchesRead;
+
+    /// <summary>Host-facing: the touches of the coming frames, kept until set again. After one
+    /// frame a began or moved finger is stationary and a lifted one is gone.</summary>
+    public static void SetTouches(params Touch[] a_touches)
+    {
+        s_touches = a_touches ?? new Touch[0];
+        s_touchesRead = false;
+    }
 
     public static void SetAcceleration(Vector3 a_acceleration) => acceleration = a_acceleration;
 
@@ -76,6 +83,21 @@ public static class Input
 
     internal static void Latch()
     {
+        if (s_touchesRead)
+        {
+            var kept = new List<Touch>();
+            foreach (Touch touch in s_touches)
+            {
+                if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+                    continue;
+                Touch still = touch;
+                still.phase = TouchPhase.Stationary;
+                still.deltaPosition = Vector2.zero;
+                kept.Add(still);
+            }
+            s_touches = kept.ToArray();
+        }
+        s_touchesRead = true;
         s_before.Clear();
         s_before.UnionWith(s_now);
         s_now.Clear();
