@@ -40,17 +40,17 @@ internal class AccelerometerController : AHumanController
 	internal override void Awake()
 	{
 		// Register gesture pattern events
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.axeThresholdEffector.Triggered += OnAnyAxeThresholdEnter;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.Triggered += OnAnyAxeThresholdEnter;
 		// Every handler added here is removed in UnsubscribeGameEvents; keep both lists matched or
 		// a destroyed controller keeps receiving gestures.
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.axeThresholdEffector.ThresholdCrossed += OnAnyAxeThresholdExit;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.driveGesturePatterns.onDriveStart += OnDriveStart;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.driveGesturePatterns.onStrengthReceived += OnStrengthReceived;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.driveGesturePatterns.onDriveEnd += OnDriveEnd;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.backhandGesturePatterns.onBackhandStart += OnBackhandStart;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.backhandGesturePatterns.onStrengthReceived += OnStrengthReceived;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.ThresholdCrossed += OnAnyAxeThresholdExit;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter += OnDriveStart;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength += OnStrengthReceived;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnd += OnDriveEnd;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnter += OnBackhandStart;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnStrength += OnStrengthReceived;
 		// Backhand end is routed to OnDriveEnd, so OnBackhandEnd never receives this event.
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.backhandGesturePatterns.onBackhandEnd += OnDriveEnd;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnd += OnDriveEnd;
 		base.Awake ();
 		
 		// Popup events are registered after base.Awake and released in OnDestroy, separately from
@@ -84,14 +84,14 @@ internal class AccelerometerController : AHumanController
 	{
 		base.UnsubscribeGameEvents ();
 		
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.axeThresholdEffector.Triggered -= OnAnyAxeThresholdEnter;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.axeThresholdEffector.ThresholdCrossed -= OnAnyAxeThresholdExit;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.driveGesturePatterns.onDriveStart -= OnDriveStart;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.driveGesturePatterns.onStrengthReceived -= OnStrengthReceived;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.driveGesturePatterns.onDriveEnd -= OnDriveEnd;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.backhandGesturePatterns.onBackhandStart -= OnBackhandStart;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.backhandGesturePatterns.onStrengthReceived -= OnStrengthReceived;
-		ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.backhandGesturePatterns.onBackhandEnd -= OnDriveEnd;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.Triggered -= OnAnyAxeThresholdEnter;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.ThresholdCrossed -= OnAnyAxeThresholdExit;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter -= OnDriveStart;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength -= OnStrengthReceived;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnd -= OnDriveEnd;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnter -= OnBackhandStart;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnStrength -= OnStrengthReceived;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnd -= OnDriveEnd;
 	}
 
 
@@ -206,18 +206,18 @@ internal class AccelerometerController : AHumanController
 		if(player.isHumanAndActive){
 
 			if(!ball.isHeadingTowardsPlayer){
-				// Vibration pattern tells the player which side to swing: backhand and forehand
-				// get mirrored values, all other states a neutral one.
+				// Margins make the side the ball comes to the easier one to start: backhand and
+				// forehand get mirrored values, all other states a neutral one.
 				if(player.shootType == ServeSide.BACKHAND)
-					ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.InitiateVibration(0.5f, 5f);
+					ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(0.5f, 5f);
 				else if(player.shootType == ServeSide.FOREHAND)
-					ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.InitiateVibration(3f, 0.5f);
+					ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(3f, 0.5f);
 			}
 			else
-				ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.InitiateVibration(0.75f, 0.75f);
+				ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(0.75f, 0.75f);
 		}
 		else{
-			ServiceLocator<GameRoot>.Instance.accelerometerManager.Detector.InitiateVibration(0.75f, 0.75f);
+			ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(0.75f, 0.75f);
 		}
 		// Base update runs after the vibration choice, every frame.
 		base.Update();

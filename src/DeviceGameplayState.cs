@@ -42,12 +42,12 @@ class DeviceGameplayState : ADeviceRoomState
     protected override void RegisterForEvents()
     {
         base.RegisterForEvents();
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ServiceMovement.Triggered += OnServiceThresholdEnter;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ServiceMovement.ThresholdCrossed += OnServiceThresholdExit;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.BackhandMovement.OnBackhandEnter += OnBackhandEnter;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.BackhandMovement.OnShootStrengthCaptured += OnShootStrengthCaptured;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ForehandMovement.OnForehandEnter += OnForehandEnter;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ForehandMovement.OnShootStrengthCaptured += OnShootStrengthCaptured;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.Triggered += OnServiceThresholdEnter;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.ThresholdCrossed += OnServiceThresholdExit;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnter += OnBackhandEnter;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnStrength += OnShootStrengthCaptured;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter += OnForehandEnter;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength += OnShootStrengthCaptured;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnExitGameplay += OnExitGameplayReceived;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnTennisState += OnTennisStateReceived;
     }
@@ -55,12 +55,12 @@ class DeviceGameplayState : ADeviceRoomState
     protected override void UnregisterForEvents()
     {
         base.UnregisterForEvents();
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ServiceMovement.Triggered -= OnServiceThresholdEnter;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ServiceMovement.ThresholdCrossed -= OnServiceThresholdExit;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.BackhandMovement.OnBackhandEnter -= OnBackhandEnter;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.BackhandMovement.OnShootStrengthCaptured -= OnShootStrengthCaptured;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ForehandMovement.OnForehandEnter -= OnForehandEnter;
-        ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.ForehandMovement.OnShootStrengthCaptured -= OnShootStrengthCaptured;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.Triggered -= OnServiceThresholdEnter;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Idle.ThresholdCrossed -= OnServiceThresholdExit;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnter -= OnBackhandEnter;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnStrength -= OnShootStrengthCaptured;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter -= OnForehandEnter;
+        ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength -= OnShootStrengthCaptured;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnExitGameplay -= OnExitGameplayReceived;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnTennisState -= OnTennisStateReceived;
     }
@@ -128,19 +128,19 @@ class DeviceGameplayState : ADeviceRoomState
         // margins in place.
         if (isMyTurn && !isService)
         {
-            if (ballSide == ServeSide.Player)
+            if (ballSide == ServeSide.BACKHAND)
             {
-                ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.SetMarginForwardVectorThresholds(0.50f, 5.00f);
+                ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(0.50f, 5.00f);
             }
-            else if (ballSide == ServeSide.OpponentNear)
+            else if (ballSide == ServeSide.FOREHAND)
             {
-                ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.SetMarginForwardVectorThresholds(3.00f, 0.50f);
+                ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(3.00f, 0.50f);
             }
         }
         else
         {
             // Serving or not this player's turn: the same margin both ways.
-            ServiceLocator<GameRoot>.Instance.MediaManager.MotionTracker.SetMarginForwardVectorThresholds(0.75f, 0.75f);
+            ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(0.75f, 0.75f);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using UnityEngine;
+using Game;
 
 /// <summary>
 /// The event bus: listeners by event name, events sent by name or BKEventType, and the network
@@ -16,6 +17,14 @@ internal class InputManager
     private float m_sinceNetworkPoll;
 
     internal event Action<bool> OnNetworkStatusChange;
+
+    /// <summary>
+    /// The keys of each input slot, polled every frame.
+    /// </summary>
+    internal Dictionary<InputSlot, KeyBinding> Bindings = new Dictionary<InputSlot, KeyBinding>
+    {
+        { InputSlot.Submit, new KeyPressBinding(KeyCode.Return) },
+    };
 
     internal InputManager()
     {
@@ -78,6 +87,10 @@ internal class InputManager
 
     internal void Update()
     {
+        foreach (KeyBinding binding in Bindings.Values)
+        {
+            binding.Update();
+        }
         m_sinceNetworkPoll += Time.deltaTime;
         if (m_sinceNetworkPoll < NetworkPollInterval)
         {

@@ -24,13 +24,13 @@ internal class NetworkController : AHumanController
 
     internal override void Awake()
     {
-        ServiceLocator<GameRoot>.Instance.accelerometerManager.OnMovement += OnPlayerAction;
+        ServiceLocator<GameRoot>.Instance.MovementController.OnMovement += OnPlayerAction;
         base.Awake();
     }
 
     private void OnDestroy()
     {
-        ServiceLocator<GameRoot>.Instance.accelerometerManager.OnMovement -= OnPlayerAction;
+        ServiceLocator<GameRoot>.Instance.MovementController.OnMovement -= OnPlayerAction;
     }
 
     internal override void Update()
@@ -56,22 +56,22 @@ internal class NetworkController : AHumanController
     {
         if (id == MatchPlayerId)
         {
-            if (shootType == InputEventType.BU_SERVICE)
+            if (shootType == InputEventType.Service)
             {
                 m_swingType = ServeSide.STRAIGHT;
                 DidShoot();
             }
-            else if (shootType == InputEventType.BU_BH)
+            else if (shootType == InputEventType.Backhand)
             {
                 m_swingType = ServeSide.BACKHAND;
                 DidShoot();
             }
-            else if (shootType == InputEventType.BU_FH)
+            else if (shootType == InputEventType.Forehand)
             {
                 m_swingType = ServeSide.FOREHAND;
                 DidShoot();
             }
-            else if (shootType == InputEventType.BU_LOCK)
+            else if (shootType == InputEventType.Shot)
             {
                 isStrengthSet = true;
                 // Sensitivity 0..1 maps to timing 0.1..0.8, e.g. 0.5 gives 0.45.

@@ -16,7 +16,10 @@ internal sealed class GameRun : IDisposable
     private readonly StringWriter m_output = new StringWriter();
     private readonly TextWriter m_console = Console.Out;
 
-    internal GameRun(string a_firstGameMode, string a_profile = null)
+    /// <summary>
+    /// A scene's components, if any, are made under the root before it wakes, as the host does.
+    /// </summary>
+    internal GameRun(string a_firstGameMode, string a_profile = null, params Type[] a_scene)
     {
         Engine.Reset();
         Console.SetOut(m_output);
@@ -30,6 +33,12 @@ internal sealed class GameRun : IDisposable
         Root = rootObject.AddComponent<GameRoot>();
         Root.firstGameMode = a_firstGameMode;
         Root.profilePath = ProfilePath;
+        foreach (Type sceneType in a_scene)
+        {
+            GameObject sceneObject = new GameObject(sceneType.Name);
+            sceneObject.transform.parent = rootObject.transform;
+            sceneObject.AddComponent(sceneType);
+        }
         rootObject.SetActive(true);
         Frames(1);
     }

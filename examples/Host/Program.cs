@@ -16,13 +16,19 @@ internal static class Program
     {
         { "tv", "InstantTennisMenuGameMode" },
         { "phone", "MenuDeviceGameMode" },
+        { "gestures", "MenuDeviceGameMode" },
     };
+
+    /// <summary>
+    /// The gesture test scene, a boot scene of the phone app: its EntryPoint goes on to the app.
+    /// </summary>
+    private static readonly Type[] s_gestureScene = { typeof(EntryPoint), typeof(TestTRS), typeof(DebugAccelSpeedValue), typeof(ManagedValueCurve), typeof(RotationTest) };
 
     private static int Main(string[] a_args)
     {
         if (a_args.Length < 1 || !s_apps.ContainsKey(a_args[0]))
         {
-            Console.Error.WriteLine("usage: Host tv|phone [profile file]");
+            Console.Error.WriteLine("usage: Host tv|phone|gestures [profile file]");
             return 2;
         }
         GameObject rootObject = new GameObject("GameRoot");
@@ -32,6 +38,12 @@ internal static class Program
         if (a_args.Length > 1)
         {
             root.profilePath = a_args[1];
+        }
+        foreach (Type sceneType in a_args[0] == "gestures" ? s_gestureScene : Type.EmptyTypes)
+        {
+            GameObject sceneObject = new GameObject(sceneType.Name);
+            sceneObject.transform.parent = rootObject.transform;
+            sceneObject.AddComponent(sceneType);
         }
         rootObject.SetActive(true);
         Engine.Frame(FrameTime);

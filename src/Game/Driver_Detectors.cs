@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace Game
 {
@@ -26,6 +27,36 @@ namespace Game
             get
             {
                 return Drive.IsDriving || Backhand.IsActive;
+            }
+        }
+
+        internal void Update()
+        {
+            Drive.Update();
+            Backhand.Update();
+            Idle.Detect();
+        }
+
+        /// <summary>
+        /// How far the phone must be pushed along its forward vector (m/s^2) to start a backhand
+        /// and a forehand: the side the ball comes to gets the low margin, so a swing back before a
+        /// stroke does not start the other side.
+        /// </summary>
+        internal void SetMarginForwardVectorThresholds(float a_backhandMargin, float a_forehandMargin)
+        {
+            Backhand.SetMargin(a_backhandMargin);
+            Drive.SetMargin(a_forehandMargin);
+        }
+
+        /// <summary>
+        /// Raises the handler with how far the phone turned in its widest quarter of the window,
+        /// about the room's vertical (x) and about its own width (y); a quarter turn gives 1.
+        /// </summary>
+        internal static void RaiseTurn(DriveHandler a_handler, GyroSwingTracker a_tracker)
+        {
+            if (a_handler != null)
+            {
+                a_handler(a_tracker.MaxXBucket.XDelta / 90.0f, a_tracker.MaxYBucket.YDelta / 90.0f);
             }
         }
     }
@@ -65,6 +96,63 @@ namespace Game
                 return Driving;
             }
         }
+
+        internal void Update()
+        {
+            StartMovement.Detect();
+            BackhandAverage.Detect();
+            FlickSpeed.Detect();
+        }
+
+        internal void SetMargin(float a_margin)
+        {
+            StartMovement.ScaledSensitivity = a_margin;
+        }
+
+        /// <summary>
+        /// Begins a drive on that sample, unless a stroke of either side is going on.
+        /// </summary>
+        protected void HandleStart(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            if (!Owner.IsActive)
+            {
+                Driving = true;
+                Sample = a_node.Value;
+                GestureDetector.RaiseTurn(OnEnter, Tracker);
+            }
+        }
+
+        /// <summary>
+        /// A forward push is over: it begins the drive if it peaked past the margin, then gives
+        /// the drive its peak magnitude and the average from the peak.
+        /// </summary>
+        protected void HandleStart(LinkedListNode<TimedValue<AxisReading[]>> a_enterNode, LinkedListNode<TimedValue<AxisReading[]>> a_peakNode, LinkedListNode<TimedValue<AxisReading[]>> a_exitNode, float a_average)
+        {
+            if (!Driving && a_peakNode.Value.Values[2].Local > StartMovement.ScaledSensitivity)
+            {
+                HandleStart(a_peakNode);
+            }
+            if (Driving)
+            {
+                Strength = a_peakNode.Value.Values[3].Local;
+                if (OnStrength != null)
+                {
+                    OnStrength(Strength, a_average);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The whole stroke is over: so is the drive.
+        /// </summary>
+        protected void HandleFlick(LinkedListNode<TimedValue<AxisReading[]>> a_enterNode, LinkedListNode<TimedValue<AxisReading[]>> a_peakNode, LinkedListNode<TimedValue<AxisReading[]>> a_exitNode, float a_average)
+        {
+            if (Driving)
+            {
+                Driving = false;
+                GestureDetector.RaiseTurn(OnEnd, Tracker);
+            }
+        }
     }
 
     internal partial class BackhandDetector
@@ -101,6 +189,63 @@ namespace Game
             get
             {
                 return Active;
+            }
+        }
+
+        internal void Update()
+        {
+            Drive.Detect();
+            Backhand.Detect();
+            Flick.Detect();
+        }
+
+        internal void SetMargin(float a_margin)
+        {
+            Drive.ScaledSensitivity = a_margin;
+        }
+
+        /// <summary>
+        /// Begins a backhand on that sample, unless a stroke of either side is going on.
+        /// </summary>
+        protected void HandleStart(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            if (!Owner.IsActive)
+            {
+                Active = true;
+                Sample = a_node.Value;
+                GestureDetector.RaiseTurn(OnEnter, Tracker);
+            }
+        }
+
+        /// <summary>
+        /// A backward push is over: it begins the backhand if it peaked past the margin, then
+        /// gives the backhand its peak magnitude and the average from the peak.
+        /// </summary>
+        protected void HandleStart(LinkedListNode<TimedValue<AxisReading[]>> a_enterNode, LinkedListNode<TimedValue<AxisReading[]>> a_peakNode, LinkedListNode<TimedValue<AxisReading[]>> a_exitNode, float a_average)
+        {
+            if (!Active && -a_peakNode.Value.Values[2].Local > Drive.ScaledSensitivity)
+            {
+                HandleStart(a_peakNode);
+            }
+            if (Active)
+            {
+                Strength = a_peakNode.Value.Values[3].Local;
+                if (OnStrength != null)
+                {
+                    OnStrength(Strength, a_average);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The whole stroke is over: so is the backhand.
+        /// </summary>
+        protected void HandleFlick(LinkedListNode<TimedValue<AxisReading[]>> a_enterNode, LinkedListNode<TimedValue<AxisReading[]>> a_peakNode, LinkedListNode<TimedValue<AxisReading[]>> a_exitNode, float a_average)
+        {
+            if (Active)
+            {
+                Active = false;
+                GestureDetector.RaiseTurn(OnEnd, Tracker);
             }
         }
     }

@@ -29,6 +29,23 @@ namespace Game
 
         protected abstract bool ReadInput();
         protected abstract bool CheckState();
+
+        /// <summary>
+        /// Polled once a frame: a change of state is an edge, raised once through Pressed.
+        /// </summary>
+        internal void Update()
+        {
+            bool isPressed = CheckState();
+            if (isPressed != WasPressed)
+            {
+                WasPressed = isPressed;
+                WasReleased = !isPressed;
+                if (Pressed != null)
+                {
+                    Pressed(isPressed);
+                }
+            }
+        }
     }
 
     internal class KeyPressBinding : KeyBinding
@@ -46,12 +63,46 @@ namespace Game
         {
             Keys = a;
         }
+
+        /// <summary>
+        /// Any of the keys held.
+        /// </summary>
+        protected override bool ReadInput()
+        {
+            foreach (KeyCode key in Keys)
+            {
+                if (Input.GetKey(key))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        protected override bool CheckState()
+        {
+            return !Blocked && ReadInput();
+        }
     }
 
     internal class KeyHoldBinding : KeyBinding
     {
         internal KeyHoldBinding() : base()
         {
+        }
+
+        /// <summary>
+        /// No key to wait for: the binding is held from its first poll on, for the inputs that are
+        /// always read.
+        /// </summary>
+        protected override bool ReadInput()
+        {
+            return true;
+        }
+
+        protected override bool CheckState()
+        {
+            return !Blocked && ReadInput();
         }
     }
 }

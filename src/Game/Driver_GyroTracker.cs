@@ -29,6 +29,13 @@ namespace Game
         private bool isCalibrated;
         protected float SampleDuration;
         protected GyroSource Gyro;
+        private Vector3 turnedAngles;
+        private AxisReading turnedTotal;
+
+        /// <summary>
+        /// Unity reports the acceleration in g; the samples hold it in m/s^2.
+        /// </summary>
+        private const float StandardGravity = 9.81f;
 
         internal GyroSwingTracker(float a_duration)
         {
@@ -174,6 +181,78 @@ namespace Game
             {
                 return rawSamples.Count;
             }
+        }
+
+        /// <summary>
+        /// Samples Input.gyro once a frame. The window gets the acceleration without gravity on the
+        /// three axes and its magnitude at index 3; the speed samples the rotation rate in the room
+        /// (rad/s, magnitude last), the angle history the angles turned about the room's axes since
+        /// the start (degrees).
+        /// </summary>
+        internal void Update(float a_deltaTime)
+        {
+            elapsedTime += a_deltaTime;
+            CurrentAttitude = Input.gyro.attitude;
+            Vector3 local = Input.gyro.userAcceleration * StandardGravity;
+            Vector3 world = CurrentAttitude * local;
+            rawSamples.Append(new TimedValue<AxisReading[]>(new AxisReading[]
+            {
+                new AxisReading { World = world.x, Local = local.x },
+                new AxisReading { World = world.y, Local = local.y },
+                new AxisReading { World = world.z, Local = local.z },
+                new AxisReading { World = world.magnitude, Local = local.magnitude }
+            }, a_deltaTime, elapsedTime));
+
+            Vector3 rate = CurrentAttitude * Input.gyro.rotationRate;
+            AxisBuffer = new float[] { rate.x, rate.y, rate.z, rate.magnitude };
+            Keep(SpeedSamples, AxisBuffer, a_deltaTime);
+            turnedAngles += rate * (a_deltaTime * Mathf.Rad2Deg);
+            Keep(AngleSamples, new float[] { turnedAngles.x, turnedAngles.y, turnedAngles.z }, a_deltaTime);
+
+            // The buckets read how far the phone has turned either way, about the room's vertical
+            // (World) and about its own width (Local).
+            turnedTotal.World += Mathf.Abs(rate.y) * a_deltaTime * Mathf.Rad2Deg;
+            turnedTotal.Local += Mathf.Abs(Input.gyro.rotationRate.x) * a_deltaTime * Mathf.Rad2Deg;
+            FillBuckets(new TimedValue<AxisReading>(turnedTotal, a_deltaTime, elapsedTime), world.magnitude);
+        }
+
+        private void Keep(LinkedList<TimedValue<float[]>> a_history, float[] a_values, float a_deltaTime)
+        {
+            a_history.AddLast(new TimedValue<float[]>(a_values, a_deltaTime, elapsedTime));
+            while (a_history.First.Value.Time <= elapsedTime - SampleDuration)
+            {
+                a_history.RemoveFirst();
+            }
+        }
+
+        /// <summary>
+        /// The buckets are the last four quarters of the window, newest first: the first is the
+        /// quarter being filled, with the peak magnitude and the attitude reached in it, and the
+        /// fourth the one leaving the window next.
+        /// </summary>
+        private void FillBuckets(TimedValue<AxisReading> a_turned, float a_magnitude)
+        {
+            if (firstBucket.XEnd == null)
+            {
+                foreach (SwingBucket bucket in Buckets)
+                {
+                    bucket.XStart = bucket.XEnd = bucket.YStart = bucket.YEnd = a_turned;
+                }
+            }
+            else if (elapsedTime - firstBucket.XStart.Time >= SampleDuration / Buckets.Length)
+            {
+                SwingBucket reused = fourthBucket;
+                fourthBucket = thirdBucket;
+                thirdBucket = secondBucket;
+                secondBucket = firstBucket;
+                firstBucket = reused;
+                Buckets = new SwingBucket[] { firstBucket, secondBucket, thirdBucket, fourthBucket };
+                firstBucket.XStart = firstBucket.YStart = secondBucket.XEnd;
+                firstBucket.Peak = 0.0f;
+            }
+            firstBucket.XEnd = firstBucket.YEnd = a_turned;
+            firstBucket.Peak = Mathf.Max(firstBucket.Peak, a_magnitude);
+            firstBucket.Rotation = CurrentAttitude;
         }
     }
 

@@ -16,6 +16,12 @@ namespace Game
         internal abstract bool Detect();
 
         /// <summary>
+        /// Below these the phone is at rest (m/s^2 and rad/s); past TurnRate it is turning (rad/s).
+        /// </summary>
+        protected const float RestLevel = 0.25f;
+        protected const float TurnRate = 3.0f;
+
+        /// <summary>
         /// The parameterless constructor leaves Tracker null and Phase at its default, so
         /// subclasses built with it cannot read the tracker.
         /// </summary>
@@ -57,6 +63,52 @@ namespace Game
                 return null;
             }
         }
+
+        /// <summary>
+        /// The readings of the newest sample in the tracker's window.
+        /// </summary>
+        protected AxisReading[] Newest
+        {
+            get
+            {
+                return Tracker.SampleWindow.Last.Value.Values;
+            }
+        }
+
+        /// <summary>
+        /// The phone's top leans more than 45 degrees away from the room's vertical.
+        /// </summary>
+        protected bool IsTilted
+        {
+            get
+            {
+                return Vector3.Angle(Tracker.Attitude * Vector3.up, Vector3.up) > 45.0f;
+            }
+        }
+
+        /// <summary>
+        /// True on the first sample the condition holds; the phase stays Active until it stops
+        /// holding, so a movement is found once each time it begins.
+        /// </summary>
+        protected bool Begins(bool a_condition)
+        {
+            bool begins = a_condition && Phase == PhaseKind.Waiting;
+            Phase = a_condition ? PhaseKind.Active : PhaseKind.Waiting;
+            return begins;
+        }
+
+        /// <summary>
+        /// The same, raising the handler with the newest sample when the movement begins.
+        /// </summary>
+        protected bool Begins(bool a_condition, SignalHandler a_handler)
+        {
+            bool begins = Begins(a_condition);
+            if (begins && a_handler != null)
+            {
+                a_handler(Tracker.SampleWindow.Last);
+            }
+            return begins;
+        }
     }
 
     internal partial class HoldMovement : MovementState
@@ -69,6 +121,14 @@ namespace Game
         internal HoldMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Hold;
+        }
+
+        /// <summary>
+        /// The phone held at rest while tilted.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(IsTilted && Newest[3].Local < RestLevel && Tracker.AxisValues[3] < RestLevel);
         }
     }
 
@@ -96,6 +156,32 @@ namespace Game
             Tracker = new GyroSwingTracker(0.5f);
             States = new List<MovementState>();
             Detector = new GestureDetector(Tracker);
+            States.AddRange(new MovementState[]
+            {
+                new HoldMovement(Tracker), new StrengthMovement(Tracker), new RollMovement(Tracker), new PitchMovement(Tracker),
+                new ShakeMovement(Tracker), new StillMovement(Tracker), new SwingMovement(Tracker), new TiltMovement(Tracker)
+            });
+        }
+
+        /// <summary>
+        /// Once a frame: samples the phone, runs the gesture detectors, and raises OnMovement from
+        /// this phone (client -1) for each of its movements that begins.
+        /// </summary>
+        internal void Update()
+        {
+            if (!IsEnabled)
+            {
+                return;
+            }
+            Tracker.Update(Time.deltaTime);
+            Detector.Update();
+            foreach (MovementState state in States)
+            {
+                if (state.Detect() && OnMovement != null)
+                {
+                    OnMovement(-1, state.MovementType, state.Data);
+                }
+            }
         }
 
         internal GyroSwingTracker GyroTracker
@@ -120,6 +206,14 @@ namespace Game
         {
             Movement = InputEventType.Strength;
         }
+
+        /// <summary>
+        /// A push of 6 m/s^2 or more, a full-strength shot.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Newest[3].World >= 6.0f);
+        }
     }
 
     internal partial class RollMovement : MovementState
@@ -132,6 +226,14 @@ namespace Game
         internal RollMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Roll;
+        }
+
+        /// <summary>
+        /// The phone turning about the room's forward axis.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Mathf.Abs(Tracker.AxisValues[2]) > TurnRate);
         }
     }
 
@@ -146,6 +248,14 @@ namespace Game
         {
             Movement = InputEventType.Pitch;
         }
+
+        /// <summary>
+        /// The phone turning about the room's side axis.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Mathf.Abs(Tracker.AxisValues[0]) > TurnRate);
+        }
     }
 
     internal partial class ShakeMovement : MovementState
@@ -158,6 +268,14 @@ namespace Game
         internal ShakeMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Shake;
+        }
+
+        /// <summary>
+        /// A jolt of 20 m/s^2 or more.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Newest[3].World >= 20.0f);
         }
     }
 
@@ -172,6 +290,14 @@ namespace Game
         {
             Movement = InputEventType.Still;
         }
+
+        /// <summary>
+        /// The phone come to rest: still now, moving in the last two quarters of the window.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Newest[3].Local < RestLevel && Mathf.Max(Tracker.FirstBucket.Peak, Tracker.SecondBucket.Peak) >= RestLevel);
+        }
     }
 
     internal partial class SwingMovement : MovementState
@@ -185,6 +311,14 @@ namespace Game
         {
             Movement = InputEventType.Swing;
         }
+
+        /// <summary>
+        /// The phone turning about the room's vertical.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Mathf.Abs(Tracker.AxisValues[1]) > TurnRate);
+        }
     }
 
     internal partial class TiltMovement : MovementState
@@ -197,6 +331,14 @@ namespace Game
         internal TiltMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Tilt;
+        }
+
+        /// <summary>
+        /// The phone leaning over.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(IsTilted);
         }
     }
 
@@ -215,6 +357,10 @@ namespace Game
 
         internal TimedMovementBase(GyroSwingTracker a_tracker) : base(a_tracker)
         {
+            // A crossing begins past Ceiling and ends back under Floor (m/s^2). Ceiling stays at
+            // or under the smallest margin, so a swing that starts always has a crossing to end it.
+            Ceiling = 0.5f;
+            Floor = RestLevel;
         }
 
         internal float ScaledSensitivity
@@ -270,6 +416,24 @@ namespace Game
         internal IdleMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
         }
+
+        /// <summary>
+        /// The phone leaves rest: the magnitude in the room goes past Ceiling.
+        /// </summary>
+        protected override bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].World > Ceiling;
+        }
+
+        protected override bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].World < Floor;
+        }
+
+        protected override void ResetState()
+        {
+            StartNode = PeakNode = LastNode = null;
+        }
     }
 
     internal partial class FlickMovement : ThresholdMovement
@@ -277,6 +441,25 @@ namespace Game
         internal FlickMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Flick;
+        }
+
+        /// <summary>
+        /// The whole stroke, whichever way: the magnitude past Ceiling until it is back under
+        /// Floor.
+        /// </summary>
+        protected override bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].Local > Ceiling;
+        }
+
+        protected override bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].Local < Floor;
+        }
+
+        protected override void ResetState()
+        {
+            StartNode = PeakNode = LastNode = null;
         }
     }
 
@@ -287,6 +470,15 @@ namespace Game
         internal DriveMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Drive;
+        }
+
+        /// <summary>
+        /// The backhand's start: the phone pushed backwards along its forward vector past the
+        /// margin (ScaledSensitivity, m/s^2); Triggered with that sample.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(-Newest[2].Local > ScaledSensitivity, Triggered);
         }
     }
 
@@ -322,6 +514,25 @@ namespace Game
                 return sum;
             }
         }
+
+        /// <summary>
+        /// A backhand stroke: the phone pushed backwards along its forward vector past Ceiling,
+        /// until the push is back under Floor.
+        /// </summary>
+        protected override bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return -a_node.Value.Values[2].Local > Ceiling;
+        }
+
+        protected override bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return -a_node.Value.Values[2].Local < Floor;
+        }
+
+        protected override void ResetState()
+        {
+            StartNode = PeakNode = LastNode = null;
+        }
     }
 
     internal partial class FlickSpeedMovement : ThresholdMovement
@@ -355,6 +566,24 @@ namespace Game
                 return total;
             }
         }
+
+        /// <summary>
+        /// The whole stroke, whichever way, as FlickMovement.
+        /// </summary>
+        protected override bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].Local > Ceiling;
+        }
+
+        protected override bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].Local < Floor;
+        }
+
+        protected override void ResetState()
+        {
+            StartNode = PeakNode = LastNode = null;
+        }
     }
 
     internal partial class DriveStartMovement : TimedMovementBase
@@ -364,6 +593,15 @@ namespace Game
         internal DriveStartMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Drive;
+        }
+
+        /// <summary>
+        /// The forehand's start: the phone pushed along its forward vector past the margin
+        /// (ScaledSensitivity, m/s^2); Triggered with that sample.
+        /// </summary>
+        internal override bool Detect()
+        {
+            return Begins(Newest[2].Local > ScaledSensitivity, Triggered);
         }
     }
 
@@ -402,6 +640,25 @@ namespace Game
                 return average;
             }
         }
+
+        /// <summary>
+        /// A forehand stroke: the phone pushed along its forward vector past Ceiling, until the
+        /// push is back under Floor.
+        /// </summary>
+        protected override bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[2].Local > Ceiling;
+        }
+
+        protected override bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[2].Local < Floor;
+        }
+
+        protected override void ResetState()
+        {
+            StartNode = PeakNode = LastNode = null;
+        }
     }
 
     internal partial class BackhandIdleMovement : ThresholdMovement
@@ -409,6 +666,25 @@ namespace Game
         internal BackhandIdleMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
             Movement = InputEventType.Backhand;
+        }
+
+        /// <summary>
+        /// The phone leaves rest backwards: pushed against its forward vector past Ceiling, until
+        /// it is at rest again.
+        /// </summary>
+        protected override bool IsRising(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return -a_node.Value.Values[2].Local > Ceiling;
+        }
+
+        protected override bool IsFalling(LinkedListNode<TimedValue<AxisReading[]>> a_node)
+        {
+            return a_node.Value.Values[3].Local < Floor;
+        }
+
+        protected override void ResetState()
+        {
+            StartNode = PeakNode = LastNode = null;
         }
     }
 
@@ -432,6 +708,47 @@ namespace Game
 
         internal ThresholdMovement(GyroSwingTracker a_tracker) : base(a_tracker)
         {
+        }
+
+        /// <summary>
+        /// Follows one crossing over the newest sample: Triggered with the sample that rises,
+        /// then ThresholdCrossed with the enter, peak (largest magnitude) and exit samples and the
+        /// average once one falls; true on that sample.
+        /// </summary>
+        internal override bool Detect()
+        {
+            CurrentNode = Tracker.SampleWindow.Last;
+            if (!IsTriggered)
+            {
+                IsTriggered = IsRising(CurrentNode);
+                if (IsTriggered)
+                {
+                    Phase = PhaseKind.Active;
+                    StartNode = PeakNode = CurrentNode;
+                    if (Triggered != null)
+                    {
+                        Triggered(CurrentNode);
+                    }
+                }
+                return false;
+            }
+            if (!IsFalling(CurrentNode))
+            {
+                if (CurrentNode.Value.Values[3].Local > PeakNode.Value.Values[3].Local)
+                {
+                    PeakNode = CurrentNode;
+                }
+                return false;
+            }
+            IsTriggered = false;
+            Phase = PhaseKind.Waiting;
+            LastNode = CurrentNode;
+            if (ThresholdCrossed != null)
+            {
+                ThresholdCrossed(StartNode, PeakNode, LastNode, AverageValue);
+            }
+            ResetState();
+            return true;
         }
 
         /// <summary>

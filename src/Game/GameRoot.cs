@@ -26,6 +26,7 @@ namespace Game
         internal GameManager gameManager;
         internal DataManager DataManager;
         internal GameSetupData GameDataManager;
+        internal MovementController MovementController;
 
         private void Awake()
         {
@@ -37,12 +38,18 @@ namespace Game
             audio = new AudioManager(transform);
             uiManager = new UIManager(transform);
             gameManager = new GameManager(transform);
-            gameManager.SwitchMode(firstGameMode);
+            MovementController = new MovementController();
+            // A boot scene with an EntryPoint enters the first game mode when it is done.
+            if (GetComponentInChildren<EntryPoint>() == null)
+            {
+                gameManager.SwitchMode(firstGameMode);
+            }
         }
 
         private void Update()
         {
             InputManager.Update();
+            MovementController.Update();
         }
     }
 }

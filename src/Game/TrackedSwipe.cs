@@ -72,5 +72,13 @@ namespace Game
 			latestPosition = a_pos;
 			latestTicks = a_timestamp;
 		}
+
+		/// The finger is lifted: displacement and duration are read from here on.
+		internal void SetEnd(Vector2 a_pos, long a_timestamp)
+		{
+			releasePosition = a_pos;
+			releaseTicks = a_timestamp;
+			released = true;
+		}
 	}
 }
