@@ -27,6 +27,7 @@ namespace Game
         internal DataManager DataManager;
         internal GameSetupData GameDataManager;
         internal AmazonStoreBase store;
+        internal MovementController MovementController;
 
         private void Awake()
         {
@@ -40,12 +41,18 @@ namespace Game
             gameManager = new GameManager(transform);
             // The game names no item to sell.
             store = AmazonIAPManager.isPresent ? new AmazonStoreListener(new string[0]) : new AmazonStoreFallback(new string[0]);
-            gameManager.SwitchMode(firstGameMode);
+            MovementController = new MovementController();
+            // A boot scene with an EntryPoint enters the first game mode when it is done.
+            if (GetComponentInChildren<EntryPoint>() == null)
+            {
+                gameManager.SwitchMode(firstGameMode);
+            }
         }
 
         private void Update()
         {
             InputManager.Update();
+            MovementController.Update();
         }
     }
 }

@@ -73,9 +73,7 @@ namespace Game
 			latestTicks = a_timestamp;
 		}
 
-		/// <summary>
-		/// The finger left the screen there and then.
-		/// </summary>
+		/// The finger is lifted: displacement and duration are read from here on.
 		internal void SetEnd(Vector2 a_pos, long a_timestamp)
 		{
 			releasePosition = a_pos;
