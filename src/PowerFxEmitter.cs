@@ -46,7 +46,7 @@ internal class PowerFxEmitter : MonoBehaviour
 			powerFxParticle.cls += new GyroSource(OnParticleSpawnFinished);
 			particles.Add(powerFxParticle);
 		}
-		ServiceLocator<GameRoot>.dkr.bvs.afh("SFX_Star_Pop", false, false, true);
+		ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Star_Pop", false, false, true);
 	}
 
 	internal void Collapse()
