@@ -174,4 +174,22 @@ public class MatchTests
             }
         }
     }
+
+    [Fact]
+    public void TheBallTakesTheCourtsDifficultySpeedUnlessTheSpeedOverrideIsOn()
+    {
+        using (GameRun run = new GameRun("InstantTennisMenuGameMode"))
+        {
+            Game.GameSetupData setup = run.Root.GameDataManager;
+            setup.SelectedField = setup.GetFieldAt(2);
+            run.Root.gameManager.SwitchMode("TennisGameMode");
+            Assert.Equal(setup.speeds[3], Match(run).ball.speedFactor);
+
+            setup.SpeedOverride = 1.5f;
+            setup.SpeedOverride = 0f;
+            setup.SpeedOverride = 1.5f;
+            run.Root.gameManager.SwitchMode("TennisGameMode");
+            Assert.Equal(1.5f, Match(run).ball.speedFactor);
+        }
+    }
 }
