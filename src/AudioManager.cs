@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Game;
 
 /// <summary>
 /// Plays the sound effects by name; each play gets an id, by which a loop is stopped.
@@ -11,6 +12,8 @@ internal class AudioManager
     private Transform m_root;
     private Dictionary<int, AudioSource> m_loops = new Dictionary<int, AudioSource>();
     private int m_lastId;
+
+    internal PlayerSounds playerSounds = new PlayerSounds();
 
     internal AudioManager(Transform a_parent)
     {
@@ -61,5 +64,36 @@ internal class AudioManager
             Object.Destroy(source.gameObject, OneShotLifetime);
         }
         return m_lastId;
+    }
+}
+
+/// <summary>
+/// The sounds of each player of a match on the TV, played by that player's phone: each goes to
+/// the phone of the audio tag it is given.
+/// </summary>
+internal class PlayerSounds
+{
+    internal void PlaySFX(string a_name, string a_value, int a_audioTag)
+    {
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendSound(a_audioTag, "PlaySfx " + a_name + " " + a_value);
+    }
+
+    internal void PlayReadySFX(int a_audioTag)
+    {
+        PlaySFX("SFX_Ready", string.Empty, a_audioTag);
+    }
+
+    /// <summary>
+    /// The player's jingle loop, for the serve or the rally, as the active player or not, from
+    /// that side.
+    /// </summary>
+    internal void PlayJingle(bool a_isService, bool a_isActive, ServeSide a_side, int a_audioTag)
+    {
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendSound(a_audioTag, "PlayJingle Jingle_" + (a_isService ? "Service" : "Rally") + (a_isActive ? "_Active_" : "_Idle_") + a_side);
+    }
+
+    internal void StopJingle(int a_audioTag)
+    {
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendSound(a_audioTag, "StopJingle");
     }
 }

@@ -31,7 +31,7 @@ class DeviceGameplayState : ADeviceRoomState
         // With isMyTurn false this applies the equal 0.75 margins.
         UpdateThresholds();
 
-        gameplayPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("DeviceGameplayPanel") as DeviceGameplayPanel;
+        gameplayPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("DeviceGameplayPanel") as DeviceGameplayPanel;
     }
 
     internal override void OnLeave()

@@ -12,7 +12,7 @@ class DeviceReadyCheckState : ADeviceRoomState
     internal override void OnEnter()
     {
         base.OnEnter();
-        readyCheckPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("DeviceReadyCheckPanel") as DeviceReadyCheckPanel;
+        readyCheckPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("DeviceReadyCheckPanel") as DeviceReadyCheckPanel;
         readyCheckPanel.Init();
     }
     

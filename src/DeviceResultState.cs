@@ -14,7 +14,7 @@ class DeviceResultState : ADeviceRoomState
     {
         base.OnEnter();
 
-        resultPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("DeviceResultPanel") as DeviceResultPanel;
+        resultPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("DeviceResultPanel") as DeviceResultPanel;
         resultPanel.ShowPanel(false);
     }
 

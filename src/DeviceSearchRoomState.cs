@@ -58,7 +58,7 @@ class DeviceSearchRoomState : BKMenuState
     protected override void RegisterForEvents()
     {
         base.RegisterForEvents();
-        ServiceLocator<GameRoot>.Instance.EventManager.OnNetworkStatusChange += OnNetworkStatusChanged;
+        ServiceLocator<GameRoot>.Instance.InputManager.OnNetworkStatusChange += OnNetworkStatusChanged;
         ServiceLocator<GameRoot>.Instance.NetworkManager.OnConnectionSuccess += OnConnectionSuccess;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnJoinSuccess += OnJoinSuccess;
     }
@@ -66,7 +66,7 @@ class DeviceSearchRoomState : BKMenuState
     protected override void UnregisterForEvents()
     {
         base.UnregisterForEvents();
-        ServiceLocator<GameRoot>.Instance.EventManager.OnNetworkStatusChange -= OnNetworkStatusChanged;
+        ServiceLocator<GameRoot>.Instance.InputManager.OnNetworkStatusChange -= OnNetworkStatusChanged;
         ServiceLocator<GameRoot>.Instance.NetworkManager.OnConnectionSuccess -= OnConnectionSuccess;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnJoinSuccess -= OnJoinSuccess;
     }

@@ -10,6 +10,11 @@ internal class GameManager
     private Dictionary<string, BKMenuGameMode> m_modes = new Dictionary<string, BKMenuGameMode>();
     private BKMenuGameMode m_currentMode;
 
+    /// <summary>
+    /// The players of the TV's room.
+    /// </summary>
+    internal MatchSession session = new MatchSession();
+
     internal GameManager(Transform a_parent)
     {
         m_root = a_parent;
@@ -29,8 +34,13 @@ internal class GameManager
         device.AddState<NoWifiState>(1);
         device.AddState<DeviceModeSelectionState>(2);
         device.AddState<DeviceCalibrationState>(3);
+        device.AddState<DeviceSearchRoomState>(3);
+        device.AddState<WaitingForPlayersState>(4);
+        device.AddState<DeviceReadyCheckState>(8);
+        device.AddState<WaitingForTvState>(6);
+        device.AddState<DeviceGameplayState>(7);
+        device.AddState<DeviceResultState>(6);
 
-        // The TV's room, where the phones join.
         // Play again goes from the result to the countdown, the first state of id 0 after it.
         TennisGameMode match = AddMode<TennisGameMode>();
         match.AddState<TennisWelcomeState>(5);
@@ -41,7 +51,17 @@ internal class GameManager
         match.AddState<TennisPlayState>(3);
         match.AddState<TennisDisplayScoreState>(1);
 
-        AddMode<MenuGameMode>().AddState<MenuPanelState>(0).SetPanel(0, "TvRoomPanel");
+        // The match of two phones, in the same order, without the welcome.
+        TennisMultiGameMode multi = AddMode<TennisMultiGameMode>();
+        multi.AddState<MultiIntroState>(0);
+        multi.AddState<MultiResultState>(0);
+        multi.AddState<TennisBeginState>(1);
+        multi.AddState<MultiServiceState>(2);
+        multi.AddState<MultiPlayState>(3);
+        multi.AddState<TennisDisplayScoreState>(1);
+
+        // The TV's room, where the phones join.
+        AddMode<MenuGameMode>().AddState<TvRoomState>(0).SetPanel(0, "TvRoomPanel");
     }
 
     /// <summary>

@@ -97,13 +97,21 @@ internal class InputManager
             return;
         }
         m_sinceNetworkPoll = 0;
-        bool isAvailable = ReadNetworkStatus();
-        if (isAvailable != m_isNetworkAvailable)
+        SetNetworkStatus(ReadNetworkStatus());
+    }
+
+    /// <summary>
+    /// The network is up or down until the next poll; a phone that loses the TV's room calls it
+    /// down.
+    /// </summary>
+    internal void SetNetworkStatus(bool a_isAvailable)
+    {
+        if (a_isAvailable != m_isNetworkAvailable)
         {
-            m_isNetworkAvailable = isAvailable;
+            m_isNetworkAvailable = a_isAvailable;
             if (OnNetworkStatusChange != null)
             {
-                OnNetworkStatusChange(isAvailable);
+                OnNetworkStatusChange(a_isAvailable);
             }
         }
     }

@@ -22,9 +22,9 @@ internal class MultiIntroState : TennisIntroState
         mode.cameraPlayer2.gameObject.SetActive(false);
     }
 
-    internal override void OnExit ()
+    internal override void OnLeave ()
     {
-        base.OnExit ();
+        base.OnLeave ();
 
         TennisMultiGameMode mode = tennisMode as TennisMultiGameMode;
         mode.cameraPlayer2.gameObject.SetActive(true);

@@ -53,6 +53,8 @@ internal class MultiResultState : ATennisResultState
         }
 
         base.OnBackToMenu(a_args);
+        // The phones' match goes back to the TV's room, not to the TV's menus.
+        _gameMode.ExitState.GameModeName = "MenuGameMode";
     }
 
     protected override void OnReady(BKEventParameter a_args)

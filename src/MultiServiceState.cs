@@ -22,13 +22,13 @@ internal class MultiServiceState : ATennisServiceState
         ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, !mUseNativeUI, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
     }
 
-    internal override void OnExit ()
+    internal override void OnLeave ()
     {
-        base.OnExit ();
+        base.OnLeave ();
 
         // On exit the jingles switch to the rally state, taking each player's actual active flag
         // and serve side.
-        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(false, tennisMode.player.isActivePlayer, tennisMode.player.serveSide, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.player.playerIndex).audioTag);
-        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(false, tennisMode.opponent.isActivePlayer, tennisMode.opponent.serveSide, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(false, tennisMode.player.isHumanAndActive, tennisMode.player.serveSide, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.player.playerIndex).audioTag);
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(false, tennisMode.opponent.isHumanAndActive, tennisMode.opponent.serveSide, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
     }
 }

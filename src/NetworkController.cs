@@ -17,7 +17,7 @@ internal class NetworkController : AHumanController
     {
         get
         {
-            return ServiceLocator<GameRoot>.Instance.campaignManager.matchSession.GetPlayer(player.playerIndex).playerId;
+            return ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(player.playerIndex).playerId;
         }
     }
 
@@ -45,7 +45,7 @@ internal class NetworkController : AHumanController
         // 0.1 s debounce; a lock message sets strength without firing a shot.
         if (shotTimer > 0.1f)
         {
-            ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, m_swingType));
+            ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, m_swingType));
             // Each shot consumes the locked strength; the next one is random unless locked again.
             isStrengthSet = false;
             shotTimer = 0f;
@@ -78,6 +78,16 @@ internal class NetworkController : AHumanController
                 m_timingScore = Mathf.Lerp(0.1f, 0.8f, shootDatas.Sensitivity);
             }
         }
+    }
+
+    /// <summary>
+    /// The player goes by the name of its phone's player.
+    /// </summary>
+    internal override PlayerData GetPlayerData()
+    {
+        PlayerData data = base.GetPlayerData();
+        data.name = ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(player.playerIndex).name;
+        return data;
     }
 
     internal override float ComputeStrength()

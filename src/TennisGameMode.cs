@@ -35,6 +35,11 @@ internal class TennisGameMode : BKMenuGameMode
     internal System.Type humanControllerType = typeof(SwipeController);
 
     /// <summary>
+    /// Who swings for the opponent.
+    /// </summary>
+    internal System.Type opponentControllerType = typeof(IAController);
+
+    /// <summary>
     /// Whether the last point won a game.
     /// </summary>
     internal bool lastServiceIsAdvantage;
@@ -207,7 +212,7 @@ internal class TennisGameMode : BKMenuGameMode
         ball.speedFactor = setup.SpeedOverride > 0f ? setup.SpeedOverride : setup.speeds[setup.associatedDifficulty];
 
         player = CreatePlayer(0, false, humanControllerType);
-        opponent = CreatePlayer(1, true, typeof(IAController));
+        opponent = CreatePlayer(1, true, opponentControllerType);
         player.opponent = opponent;
         opponent.opponent = player;
         player.courtArea = opponent.court;

@@ -13,6 +13,7 @@ internal class UIManager
     private static readonly Dictionary<string, Type> s_panelTypes = new Dictionary<string, Type>
     {
         { "TennisGameplayPanel", typeof(MotionGameplayPanel) },
+        { "DeviceWaitPanel", typeof(DeviceInstructionPanel) },
     };
 
     private Transform m_root;

@@ -14,7 +14,7 @@ class WaitingForPlayersState : ADeviceRoomState
     {
         base.OnEnter();
 
-        _waitPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("DeviceWaitPanel") as DeviceInstructionPanel;
+        _waitPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("DeviceWaitPanel") as DeviceInstructionPanel;
         _waitPanel.SetMessage("Waiting for other players.");
 
         _playerColorCloak.SetPlayerColor(_typedGameMode.MyIndex);

@@ -12,7 +12,7 @@ class WaitingForTvState : ADeviceRoomState
     internal override void OnEnter()
     {
         base.OnEnter();
-        tvInstructionPanel = ServiceLocator<GameRoot>.Instance.MainMenuPanel.GetElement("DeviceWaitPanel") as DeviceInstructionPanel;
+        tvInstructionPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("DeviceWaitPanel") as DeviceInstructionPanel;
         tvInstructionPanel.SetMessage("Waiting for TV.");
     }
     

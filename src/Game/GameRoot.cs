@@ -16,6 +16,12 @@ namespace Game
         public string firstGameMode = "InstantTennisMenuGameMode";
 
         /// <summary>
+        /// The TV's room, address:port: the TV hosts it there and the phones search for it there.
+        /// TENNIS_ROOM in the environment gives it; by default it is on this machine's loopback.
+        /// </summary>
+        public string roomAddress = Environment.GetEnvironmentVariable("TENNIS_ROOM") ?? "127.0.0.1:47100";
+
+        /// <summary>
         /// Where the player's profile is kept between runs.
         /// </summary>
         public string profilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TennisGame", "profile.txt");
@@ -28,6 +34,7 @@ namespace Game
         internal GameSetupData GameDataManager;
         internal AmazonStoreBase store;
         internal MovementController MovementController;
+        internal NetworkManager NetworkManager;
 
         private void Awake()
         {
@@ -42,6 +49,7 @@ namespace Game
             // The game names no item to sell.
             store = AmazonIAPManager.isPresent ? new AmazonStoreListener(new string[0]) : new AmazonStoreFallback(new string[0]);
             MovementController = new MovementController();
+            NetworkManager = new NetworkManager(roomAddress);
             // A boot scene with an EntryPoint enters the first game mode when it is done.
             if (GetComponentInChildren<EntryPoint>() == null)
             {
@@ -53,6 +61,12 @@ namespace Game
         {
             InputManager.Update();
             MovementController.Update();
+            NetworkManager.Update();
+        }
+
+        private void OnDestroy()
+        {
+            NetworkManager.Close();
         }
     }
 }
