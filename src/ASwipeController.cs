@@ -73,6 +73,14 @@ internal class ASwipeController : AHumanController
 			m_timingScore = strength;
 			swipeTargetZ = target.z;
 
+			if (player.isHumanAndActive)
+			{
+				marker.gameObject.SetActive(true);
+
+				float markerStrength = Mathf.Lerp(player.court.botLeft.x, player.court.topLeft.x, m_timingScore);
+				marker.transform.position = new Vector3(markerStrength, marker.transform.position.y, GetSwipeZ());
+			}
+
 			// Forehand or backhand
 			if (!ball.ready)
 			{
@@ -81,14 +89,6 @@ internal class ASwipeController : AHumanController
 			else
 			{
 				ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, ServeSide.STRAIGHT));
-			}
-
-			if (player.isHumanAndActive)
-			{
-				marker.gameObject.SetActive(true);
-
-				float markerStrength = Mathf.Lerp(player.court.botLeft.x, player.court.topLeft.x, m_timingScore);
-				marker.transform.position = new Vector3(markerStrength, marker.transform.position.y, GetSwipeZ());
 			}
 		}
 	}

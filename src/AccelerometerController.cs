@@ -67,12 +67,12 @@ internal class AccelerometerController : AHumanController
 	
 	private void RegisterForEvents()
 	{
-		ServiceLocator<GameRoot>.Instance.eventManager.Register(BKEventType.DismissCurrentPopup, OnDismissPopup);
+		ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener(BKEventType.DismissCurrentPopup, OnDismissPopup);
 	}
 
 	private void UnregisterForEvents()
 	{
-		ServiceLocator<GameRoot>.Instance.eventManager.Unregister(BKEventType.DismissCurrentPopup, OnDismissPopup);
+		ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener(BKEventType.DismissCurrentPopup, OnDismissPopup);
 	}
 
 	private void OnDismissPopup(BKEventParameter a_args)
@@ -101,7 +101,7 @@ internal class AccelerometerController : AHumanController
 	{
 		if (player.isHumanAndActive)
 		{
-			if (ball.isHeadingTowardsPlayer)
+			if (ball.ready)
 			{
 				// Ball is heading towards this player
 				// Expect a swing
@@ -124,7 +124,7 @@ internal class AccelerometerController : AHumanController
 	{
 		if (player.isHumanAndActive)
 		{
-			if (ball.isHeadingTowardsPlayer)
+			if (ball.ready)
 			{
 				hasSwingInput = true;
 				// Maps the swing average onto 0..1; an average of 3 gives 0.5, and 6 or more gives
@@ -141,7 +141,7 @@ internal class AccelerometerController : AHumanController
 	{
 		// When the ball is coming at this player the threshold events handle the swing, so the
 		// drive pattern must not fire a second shot.
-		if (player.isHumanAndActive && ball.isHeadingTowardsPlayer)
+		if (player.isHumanAndActive && ball.ready)
 		{
 			// Do nothing, this is handled with OnAnyAxeThresholdEnter
 		}
@@ -159,7 +159,7 @@ internal class AccelerometerController : AHumanController
 	
 	protected void OnBackhandStart (float a_rotX, float a_rotY)
 	{
-		if (!player.isHumanAndActive || !ball.isHeadingTowardsPlayer)
+		if (!player.isHumanAndActive || !ball.ready)
 		{
 			// Ball is not heading towards this player
 			// Register as a random backhand
@@ -173,7 +173,7 @@ internal class AccelerometerController : AHumanController
 	
 	protected void OnStrengthReceived (float a_strength, float a_average)
 	{	
-		if (!player.isHumanAndActive || !ball.isHeadingTowardsPlayer)
+		if (!player.isHumanAndActive || !ball.ready)
 		{
 			hasSwingInput = true;
 			// Averages up to 2 are capped at 0.99 so they never count as maximum strength;
@@ -205,7 +205,7 @@ internal class AccelerometerController : AHumanController
 		timeSinceLastShot += Time.deltaTime;
 		if(player.isHumanAndActive){
 
-			if(!ball.isHeadingTowardsPlayer){
+			if(!ball.ready){
 				// Margins make the side the ball comes to the easier one to start: backhand and
 				// forehand get mirrored values, all other states a neutral one.
 				if(player.shootType == ServeSide.BACKHAND)
@@ -219,7 +219,7 @@ internal class AccelerometerController : AHumanController
 		else{
 			ServiceLocator<GameRoot>.Instance.MovementController.Detector.SetMarginForwardVectorThresholds(0.75f, 0.75f);
 		}
-		// Base update runs after the vibration choice, every frame.
+		// Base update runs after the margin choice, every frame.
 		base.Update();
 	}
 
@@ -232,7 +232,7 @@ internal class AccelerometerController : AHumanController
 		// untouched.
 		if (timeSinceLastShot > 0.1f)
 		{
-			ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, m_swingType));
+			ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, m_swingType));
 			hasSwingInput = false;
 			timeSinceLastShot = 0f;
 		}
@@ -279,7 +279,7 @@ internal class AccelerometerController : AHumanController
 	{
 		base.OnEnterShootRange ();
 		// Tips show only on campaign levels at or below the tutorial difficulty.
-		if (ServiceLocator<GameRoot>.Instance.campaignManager.campaignLevel.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
+		if (ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
 		{
 			m_topLevelManager.tennisTutorial.ActiveGameplayTrigger();
 			// Each tip shows once per controller instance; the flag is cleared before the popup so
@@ -302,7 +302,7 @@ internal class AccelerometerController : AHumanController
 	protected override void OnExitShootRange ()
 	{
 		base.OnExitShootRange ();
-		if (ServiceLocator<GameRoot>.Instance.campaignManager.campaignLevel.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
+		if (ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
 		{
 			m_topLevelManager.tennisTutorial.DeactiveGameplayTrigger();
 			foreach(UITweener t in instructionWidgetTweeners)

@@ -125,6 +125,7 @@ internal class Ball : MonoBehaviour
 	internal Vector2 courtBounds = new Vector2(-33f, 33f);
 
 	internal bool ready = true;
+	internal BallValues.HitSweetLevel sweetLevel;
 	
 	/* Methods */
 

@@ -36,7 +36,7 @@ internal class DragController : ASwipeController
 		if (!isArrowShown)
 		{
 			isArrowShown = true;
-			arrowFeedback.Show();
+			arrowFeedback.ShowArrow();
 		}
 	}
 
@@ -45,14 +45,14 @@ internal class DragController : ASwipeController
 		if (isArrowShown)
 		{
 			isArrowShown = false;
-			arrowFeedback.Hide();
+			arrowFeedback.HideArrow();
 		}
 	}
 
 	protected void UpdateShootArrow(TrackedSwipe a_swipe)
 	{
-		arrowFeedback.UpdateOrientation(AngleForSwipe(a_swipe));
-		arrowFeedback.UpdateStrength(StrengthForSwipe(a_swipe));
+		arrowFeedback.SetAngle(AngleForSwipe(a_swipe));
+		arrowFeedback.SetDistance(StrengthForSwipe(a_swipe));
 	}
 	
 	//---

@@ -32,14 +32,11 @@ internal class GameManager
 
         // The TV's room, where the phones join.
         // Play again goes from the result to the countdown, the first state of id 0 after it.
-        TennisGameMode match = AddMode<TennisGameMode>();
-        match.AddState<TennisWelcomeState>(5);
-        match.AddState<TennisIntroState>(0);
-        match.AddState<ATennisResultState>(0);
-        match.AddState<TennisBeginState>(1);
-        match.AddState<SoloServiceState>(2);
-        match.AddState<TennisPlayState>(3);
-        match.AddState<TennisDisplayScoreState>(1);
+        AddMatch<TennisGameMode, SoloServiceState>("TennisGameMode", typeof(SwipeController), 5);
+        AddMatch<TennisGameMode, SoloServiceState>("DragGameMode", typeof(DragController), 5);
+        AddMatch<TennisAcceleroGameMode, SoloServiceState>("TennisAcceleroGameMode", typeof(AccelerometerController), 5);
+        // The camera's match calibrates between the welcome and the intro.
+        AddMatch<TennisGameMode, MotionServiceState>("MotionGameMode", typeof(MotionController), 8).AddState<TennisCalibrationState>(5);
 
         AddMode<MenuGameMode>().AddState<MenuPanelState>(0).SetPanel(0, "TvRoomPanel");
     }
@@ -86,11 +83,33 @@ internal class GameManager
 
     private T AddMode<T>() where T : BKMenuGameMode
     {
-        GameObject modeObject = new GameObject(typeof(T).Name);
+        return AddMode<T>(typeof(T).Name);
+    }
+
+    private T AddMode<T>(string a_name) where T : BKMenuGameMode
+    {
+        GameObject modeObject = new GameObject(a_name);
         modeObject.transform.parent = m_root;
         T mode = modeObject.AddComponent<T>();
         modeObject.SetActive(false);
-        m_modes[typeof(T).Name] = mode;
+        m_modes[a_name] = mode;
         return mode;
+    }
+
+    /// <summary>
+    /// A match whose human swings with that controller; the welcome goes on to the given state.
+    /// </summary>
+    private T AddMatch<T, TService>(string a_name, System.Type a_controllerType, int a_afterWelcome) where T : TennisGameMode where TService : ATennisServiceState
+    {
+        T match = AddMode<T>(a_name);
+        match.humanControllerType = a_controllerType;
+        match.AddState<TennisWelcomeState>(a_afterWelcome);
+        match.AddState<TennisIntroState>(0);
+        match.AddState<ATennisResultState>(0);
+        match.AddState<TennisBeginState>(1);
+        match.AddState<TService>(2);
+        match.AddState<TennisPlayState>(3);
+        match.AddState<TennisDisplayScoreState>(1);
+        return match;
     }
 }

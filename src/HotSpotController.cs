@@ -32,6 +32,8 @@ internal class HotSpotController : HotSpot
 		base.Awake ();
 		m_lastShootTime = 0f;
 		ResetActivity ();
+		// A spot watches only once a motion controller listens to it.
+		enabled = false;
 	}
 	
 	public override void Update()
@@ -91,5 +93,16 @@ internal class HotSpotController : HotSpot
 	internal void SetMotionController(MotionController motionController)
 	{
 		m_motionController = motionController;
+		enabled = true;
 	}
+}
+
+/// <summary>
+/// Where a hot spot is: beside the player's body, or in front of it.
+/// </summary>
+internal enum HotSpotSide
+{
+	Center,
+	Left,
+	Right
 }

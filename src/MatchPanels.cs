@@ -59,11 +59,22 @@ internal class TouchGameplayPanel : BKPanel
 }
 
 /// <summary>
-/// The rally's screen: a short text for what just happened, such as a missed swing.
+/// The rally's screen: a short text for what just happened, such as a missed swing; for the
+/// camera, the hot spots beside the player's body and the strips that show the body and its room.
 /// </summary>
 internal class MotionGameplayPanel : BKPanel
 {
     public UILabel fxLabel;
+    public HotSpotController leftSpot;
+    public HotSpotController rightSpot;
+    public UIStretch stretchWidth;
+    public UIStretch stretchOffset;
+
+    private void Awake()
+    {
+        leftSpot.type = HotSpotSide.Left;
+        rightSpot.type = HotSpotSide.Right;
+    }
 
     internal void TriggerFX(string a_fx)
     {

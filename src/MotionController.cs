@@ -46,8 +46,8 @@ internal class MotionController : AHumanController
 	{
 		base.Start();
 
-		m_motionServicePanel = ServiceLocator<GameRoot>.Instance.panelManager.FindPanel("MotionServicePanel") as MotionServicePanel;
-		m_motionGameplayPanel = ServiceLocator<GameRoot>.Instance.panelManager.FindPanel("MotionGameplayPanel") as MotionGameplayPanel;
+		m_motionServicePanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("MotionServicePanel") as MotionServicePanel;
+		m_motionGameplayPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("MotionGameplayPanel") as MotionGameplayPanel;
 		
 		SetupHotSpots();
 	}
@@ -131,7 +131,7 @@ internal class MotionController : AHumanController
 	{
 		m_shootForceCoef = powerCoeff;
 		// Sets the force before raising the event, so the shot reads this activation's strength.
-		ServiceLocator<GameRoot>.Instance.eventManager.Register("Action", CreateEventParameter(player, WhichSide(spotType)));
+		ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, WhichSide(spotType)));
 	}
 	
 	private ServeSide WhichSide(HotSpotSide type)
@@ -169,7 +169,7 @@ internal class MotionController : AHumanController
 	protected override void OnEnterShootRange ()
 	{
 		base.OnEnterShootRange ();
-		if (ServiceLocator<GameRoot>.Instance.campaignManager.campaignLevel.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
+		if (ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
 		{
 			m_topLevelManager.tennisTutorial.ActiveGameplayTrigger();
 			foreach(UITweener t in instructionWidgetTweeners)
@@ -180,7 +180,7 @@ internal class MotionController : AHumanController
 	protected override void OnExitShootRange ()
 	{
 		base.OnExitShootRange ();
-		if (ServiceLocator<GameRoot>.Instance.campaignManager.campaignLevel.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
+		if (ServiceLocator<GameRoot>.Instance.GameDataManager.associatedDifficulty <= m_topLevelManager.maxTutoDifficulty)
 		{
 			m_topLevelManager.tennisTutorial.DeactiveGameplayTrigger();
 			foreach(UITweener t in instructionWidgetTweeners)

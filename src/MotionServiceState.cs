@@ -39,7 +39,7 @@ internal class MotionServiceState : ATennisServiceState
             server.ActionPerformed();
     }
 
-    internal override int Step()
+    internal override int GetNextState()
     {
         float flap = ServiceLocator<GameRoot>.Instance.inputModule.GetFlapValue(EInputAction.Flap);
         // Keeps room for two minimum-size hotspots plus padding on both sides; with the defaults
@@ -61,6 +61,6 @@ internal class MotionServiceState : ATennisServiceState
         RightSpot.position2D.x = 1 - spotPosition;
         RightSpot.size.x = spotSize;
 
-        return base.Step();
+        return base.GetNextState();
     }
 }

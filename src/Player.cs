@@ -74,9 +74,24 @@ internal class Player : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The server holds the ball; its right hand swings the serve.
+    /// </summary>
     internal void PreparingServe()
     {
+        serviceType = ServePhase.Right;
         ball.AttachToPlayer(this);
+    }
+
+    /// <summary>
+    /// The serve is struck while the toss is in the air.
+    /// </summary>
+    internal void ActionPerformedLeft()
+    {
+        if (ball.serviceInFlight)
+        {
+            ActionPerformed();
+        }
     }
 
     /// <summary>

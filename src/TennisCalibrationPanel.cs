@@ -19,6 +19,14 @@ internal class TennisCalibrationPanel : BKCalibrationPanel
         rightHitHotspot.maxPixelMouvement = 0.0015f;
     }
     
+    /// <summary>
+    /// Both balls are tossed over and over, up to 400 and back down every two seconds.
+    /// </summary>
+    private void Update()
+    {
+        leftBallTransform.localPosition = rightBallTransform.localPosition = new Vector3(0f, 400f * Mathf.Abs(Mathf.Sin(Time.time * Mathf.PI / 2f)), 0f);
+    }
+
     internal bool IsLeftBallHigh()
     {
         // Local y above 300 counts as high; exactly 300 does not.

@@ -15,9 +15,9 @@ internal class TennisCalibrationState : BKCalibrationState
         calibrationPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("TennisCalibrationPanel") as TennisCalibrationPanel;
     }
 
-    internal override int Step()
+    internal override int GetNextState()
     {
-        return base.Step();
+        return base.GetNextState();
     }
 
     internal override bool CheckCondition()
@@ -62,6 +62,6 @@ internal class TennisCalibrationState : BKCalibrationState
 
     public void DelayedStart()
     {
-        GoAwayTo(OutState.Next);
+        ChangeState(OutState.StateId);
     }
 }

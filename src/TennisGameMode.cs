@@ -11,6 +11,7 @@ internal class TennisGameMode : BKMenuGameMode
 
     public TweenPosition[] arrows;
     public TennisHints hints;
+    public TennisTutorial tennisTutorial;
 
     /// <summary>
     /// Difficulties up to this one teach the game.
@@ -162,6 +163,22 @@ internal class TennisGameMode : BKMenuGameMode
         lastServicePlayerIndex = isPlayerWinning == firstServerIsPlayer ? 0 : 1;
     }
 
+    /// <summary>
+    /// Holds the match and the ball still while a tutorial message is read.
+    /// </summary>
+    internal void PlayCutScene()
+    {
+        enabled = ball.enabled = false;
+    }
+
+    /// <summary>
+    /// The message was dismissed: the match goes on.
+    /// </summary>
+    internal void DismissDataMessage()
+    {
+        enabled = ball.enabled = true;
+    }
+
     private void OnSetFinished(BKEventParameter a_args)
     {
         AddPoint(a_args.extraParameter as Player);
@@ -219,6 +236,12 @@ internal class TennisGameMode : BKMenuGameMode
         introCamera.clipLength = IntroLength;
         introCamera.behaviours.Add(ScriptableObject.CreateInstance<CourtIntroCamFinish>());
         introCamera.gameObject.SetActive(false);
+
+        // The match camera looks down the court from behind the near player.
+        Camera view = new GameObject("MainCamera").AddComponent<Camera>();
+        view.transform.parent = m_court.transform;
+        view.transform.position = new Vector3(-36f, 10f, 0f);
+        view.transform.rotation = Quaternion.Euler(20f, 90f, 0f);
     }
 
     private Player CreatePlayer(int a_index, bool a_isOpponentSide, System.Type a_controllerType)

@@ -106,6 +106,12 @@ internal static class Program
             case "accel":
                 Input.SetAcceleration(Vector(a_words, 1));
                 break;
+            case "hotspot":
+                HotSpot.Feed(a_words[1], Number(a_words[2]));
+                break;
+            case "flap":
+                a_root.inputModule.flap = Number(a_words[1]);
+                break;
             default:
                 Console.WriteLine("unknown line: " + string.Join(" ", a_words));
                 break;

@@ -28,6 +28,7 @@ namespace Game
         internal GameSetupData GameDataManager;
         internal AmazonStoreBase store;
         internal MovementController MovementController;
+        internal MotionInputModule inputModule = new MotionInputModule();
 
         private void Awake()
         {
