@@ -35,6 +35,7 @@ namespace Game
         internal AmazonStoreBase store;
         internal MovementController MovementController;
         internal NetworkManager NetworkManager;
+        internal MotionInputModule inputModule = new MotionInputModule();
 
         private void Awake()
         {
