@@ -2,15 +2,16 @@ using UnityEngine;
 using Game;
 
 /// <summary>
-/// One half of the court seen from the player who aims at it: "bot" is the net, "top" the far
-/// baseline, left and right as that player sees them. The net is at x = 0; the near player
-/// stands at negative x.
+/// One half of the court seen from the player who aims at it: "bot" is the net, "top" the
+/// deepest aim, short of the baseline, left and right the sidelines as that player sees them.
+/// The net is at x = 0; the near player stands at negative x.
 /// </summary>
 internal class CourtArea
 {
     internal const float HalfLength = 24f;
     internal const float HalfWidth = 10f;
     internal const float ServiceLine = 13f;
+    internal const float AimDepth = 0.8f;
 
     internal Vector3 botLeft;
     internal Vector3 botRight;
@@ -27,7 +28,7 @@ internal class CourtArea
     /// <param name="a_playerSide">-1 for the near player, 1 for the far one.</param>
     internal CourtArea(float a_playerSide)
     {
-        float far = -a_playerSide * HalfLength;
+        float far = -a_playerSide * HalfLength * AimDepth;
         float left = a_playerSide * HalfWidth;
         botLeft = new Vector3(0f, 0f, left);
         botRight = new Vector3(0f, 0f, -left);
@@ -35,12 +36,15 @@ internal class CourtArea
         midCenter = new Vector3(far / 2f, 0f, 0f);
         topLeft = new Vector3(far, 0f, left);
         topRight = new Vector3(far, 0f, -left);
-        StayPosition = new Vector3(-far, 0f, 0f);
+        StayPosition = new Vector3(a_playerSide * HalfLength, 0f, 0f);
     }
 
+    /// <summary>
+    /// Inside the lines of this half.
+    /// </summary>
     internal bool IsInside(Vector3 a_position)
     {
-        return GeometryUtil.IsInArea(a_position, botLeft, topRight);
+        return GeometryUtil.IsInArea(a_position, botLeft, new Vector3(Mathf.Sign(topRight.x) * HalfLength, 0f, topRight.z));
     }
 
     /// <summary>

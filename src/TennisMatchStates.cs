@@ -135,7 +135,7 @@ internal abstract class ATennisServiceState : AInstantTennisState
 
     private void OnAction(BKEventParameter a_args)
     {
-        if (a_args.parameter == server)
+        if (a_args.parameter as Player == server)
         {
             ServiceAction();
             HandleEvent(a_args);

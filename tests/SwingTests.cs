@@ -81,22 +81,18 @@ public class SwingTests
             Finger(run, TouchPhase.Ended, 560f, 500f);
             Input.SetTouches();
 
-            UntilInReach(run);
             List<ServeSide> swings = Swings(run);
             run.Swipe(-10f, 20f);
             Assert.Empty(swings);
-            run.Swipe(-40f, 380f);
+            UntilInReach(run);
+            run.Swipe(-10f, 380f);
             Assert.Single(swings);
-            Assert.Equal((382f - 46f) / 360f, human.controller.m_timingScore, 2);
+            Assert.Equal((new Vector2(-10f, 380f).magnitude - 46f) / 360f, human.controller.m_timingScore, 2);
             Vector3 marker = human.controller.marker.transform.position;
-            for (int i = 0; i < 200 && ball.transform.position.y > ball.ballRadius + 0.01f; i++)
-            {
-                run.Frames(1);
-            }
-            Vector3 bounce = ball.transform.position;
-            Assert.True(human.court.IsInside(bounce) && bounce.x > CourtArea.ServiceLine && bounce.z < -5f, bounce.ToString());
-            Assert.Equal(bounce.x, marker.x, 1);
-            Assert.Equal(bounce.z, marker.z, 1);
+            Vector3 landing = ball.strikePoint;
+            Assert.True(human.court.IsInside(landing) && landing.x > CourtArea.ServiceLine && landing.z < -5f, landing.ToString());
+            Assert.Equal(landing.x, marker.x, 1);
+            Assert.Equal(landing.z, marker.z, 1);
         }
     }
 

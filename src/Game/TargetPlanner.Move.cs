@@ -14,6 +14,7 @@ namespace Game
 		/// </summary>
 		internal void Step(float a_deltaTime)
 		{
+			anchorPosition = player.court.StayPosition;
 			Vector3 target = TargetPosition;
 			float distance = Vector3.Distance(player.transform.position, target);
 			distanceCoef = distance / ball.ShootRange;
@@ -23,10 +24,12 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The offset from the reception point that puts the ball on the player's hitting side.
+		/// The offset from the reception point where the player meets the ball: a step behind it
+		/// and a step aside, on the side the player comes from, forehand or backhand.
 		/// </summary>
 		private Vector3 cka(Vector3 a_reception)
 		{
+			baseCounterOffset = new Vector3(Mathf.Sign(anchorPosition.x), 0f, Mathf.Sign(player.transform.position.z - a_reception.z));
 			return baseCounterOffset;
 		}
 
