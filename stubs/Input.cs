@@ -32,7 +32,6 @@ public class Gyroscope
 {
     public Quaternion attitude = Quaternion.identity;
     public Vector3 rotationRate;
-    public Vector3 rotationRateUnbiased;
     public Vector3 userAcceleration;
     public Vector3 gravity;
     public bool enabled;
