@@ -49,6 +49,7 @@ class DeviceGameplayState : ADeviceRoomState
         ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter += OnForehandEnter;
         ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength += OnShootStrengthCaptured;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnExitGameplay += OnExitGameplayReceived;
+        ServiceLocator<GameRoot>.Instance.InputManager.AddEventListener("GoBackToRoom", OnGoBackReceived);
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnTennisState += OnTennisStateReceived;
     }
 
@@ -62,6 +63,7 @@ class DeviceGameplayState : ADeviceRoomState
         ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter -= OnForehandEnter;
         ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength -= OnShootStrengthCaptured;
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnExitGameplay -= OnExitGameplayReceived;
+        ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("GoBackToRoom", OnGoBackReceived);
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnTennisState -= OnTennisStateReceived;
     }
 
@@ -111,6 +113,14 @@ class DeviceGameplayState : ADeviceRoomState
     private void OnExitGameplayReceived()
     {
         ChangeState(7);
+    }
+
+    /// <summary>
+    /// The TV's match ended without a result: back to waiting for players.
+    /// </summary>
+    private void OnGoBackReceived(BKEventParameter a_args)
+    {
+        ChangeState(3);
     }
 
     private void OnTennisStateReceived(int a_clientId, bool a_isService, bool a_isMyTurn, ServeSide a_ballSide)

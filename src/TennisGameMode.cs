@@ -16,7 +16,7 @@ internal class TennisGameMode : BKMenuGameMode
     /// <summary>
     /// Difficulties up to this one teach the game.
     /// </summary>
-    public int maxTutoDifficulty = (int)DifficultyLevel.Tutorial;
+    public int maxTutoDifficulty = (int)DifficultyLevel.Easy;
 
     /// <summary>
     /// The shots a point should last; ending sooner shows a hint in the tutorial.
@@ -223,6 +223,7 @@ internal class TennisGameMode : BKMenuGameMode
         ball = ballObject.AddComponent<Ball>();
         ball.speedAccordingToDistance = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(100f, 100f, 1f, 1f));
         ball.directionTransitCurve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+        ball.animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 4f, 4f), new Keyframe(1f, 0f, -4f, -4f));
         ball.ballMarkPrefab = ballMark;
         ball.ballMarkHugePrefab = ballMark;
         GameSetupData setup = ServiceLocator<GameRoot>.Instance.GameDataManager;

@@ -98,6 +98,12 @@ internal abstract class ATennisServiceState : AInstantTennisState
 
     internal override int GetNextState()
     {
+        // A toss that was not struck lands back in the server's hand.
+        if (serviceBall.serviceLanded)
+        {
+            serviceBall.serviceLanded = false;
+            server.PreparingServe();
+        }
         ServiceGoStep();
         if (!serviceBall.ready)
         {

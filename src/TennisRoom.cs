@@ -172,10 +172,16 @@ internal class TennisRoom
     }
 
     /// <summary>
-    /// A phone left the TV: it leaves the session.
+    /// A phone left the TV: it leaves the session. A match needs all its phones: it ends, and the
+    /// TV and the phones still there go back to the room, as Back at its result does.
     /// </summary>
     internal void OnClientLeft(int a_clientId)
     {
+        if (ServiceLocator<GameRoot>.Instance.gameManager.GetGameMode<BKMenuGameMode>() is TennisMultiGameMode)
+        {
+            SendToAll("PlaySfx GoBackToRoom");
+            ServiceLocator<GameRoot>.Instance.gameManager.SwitchMode("MenuGameMode");
+        }
         ServiceLocator<GameRoot>.Instance.gameManager.session.players.RemoveAll(player => player.playerId == a_clientId);
         m_readyClients.Remove(a_clientId);
     }

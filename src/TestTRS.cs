@@ -30,6 +30,20 @@ public class TestTRS : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The scene is left: its hooks go with it.
+	/// </summary>
+	void OnDestroy ()
+	{
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnter -= OnDriveEnter;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnStrength -= OnDriveStrength;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Drive.OnEnd -= OnDriveEnd;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnter -= OnBackhandEnter;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnStrength -= OnDriveStrength;
+		ServiceLocator<GameRoot>.Instance.MovementController.Detector.Backhand.OnEnd -= OnBackhandEnd;
+		ServiceLocator<GameRoot>.Instance.InputManager.Bindings [InputSlot.Submit].Pressed -= new PressHandler (OnPressed);
+	}
+
+	/// <summary>
 	/// Only the press edge moves on; the boot scene advances only if an EntryPoint object with that
 	/// component is found.
 	/// </summary>

@@ -17,7 +17,8 @@ internal sealed class GameRun : IDisposable
     private readonly TextWriter m_console = Console.Out;
 
     /// <summary>
-    /// A scene's components, if any, are made under the root before it wakes, as the host does.
+    /// A scene's components, if any, are made under one scene object under the root before it wakes, as
+    /// the host does.
     /// </summary>
     internal GameRun(string a_firstGameMode, string a_profile = null, params Type[] a_scene)
     {
@@ -34,10 +35,12 @@ internal sealed class GameRun : IDisposable
         Root = rootObject.AddComponent<GameRoot>();
         Root.firstGameMode = a_firstGameMode;
         Root.profilePath = ProfilePath;
+        GameObject scene = new GameObject("Scene");
+        scene.transform.parent = rootObject.transform;
         foreach (Type sceneType in a_scene)
         {
             GameObject sceneObject = new GameObject(sceneType.Name);
-            sceneObject.transform.parent = rootObject.transform;
+            sceneObject.transform.parent = scene.transform;
             sceneObject.AddComponent(sceneType);
         }
         rootObject.SetActive(true);

@@ -66,7 +66,7 @@ public class MotionTests
     }
 
     [Fact]
-    public void TheGestureSceneShowsTheStrokesAndSubmitGoesOnToTheApp()
+    public void TheGestureSceneShowsTheStrokesAndSubmitReplacesItWithTheApp()
     {
         using (GameRun run = new GameRun(Phone, null, typeof(EntryPoint), typeof(TestTRS), typeof(DebugAccelSpeedValue), typeof(ManagedValueCurve), typeof(RotationTest)))
         {
@@ -91,6 +91,16 @@ public class MotionTests
             Input.SetKey(KeyCode.Return, true);
             run.Frames(1);
             Assert.IsType<NoWifiState>(run.State);
+            Input.SetKey(KeyCode.Return, false);
+            run.Frames(2);
+            // The scene is gone: a stroke shows nothing, and Return does not start the app again.
+            run.TakeOutput();
+            Move(run, new Vector3(0f, 6f, 0f), new Vector3(0f, 0f, 1f), 3);
+            Move(run, Vector3.zero, Vector3.zero, 5);
+            Input.SetKey(KeyCode.Return, true);
+            run.Frames(1);
+            Assert.Equal("", run.TakeOutput());
+            Assert.IsType<DeviceModeSelectionState>(run.State);
         }
     }
 

@@ -221,6 +221,39 @@ public class NetworkTests
     }
 
     [Fact]
+    public void APhoneLeavingMidMatchOrAtTheResultSendsTheTvAndTheOtherPhoneBackToTheRoom()
+    {
+        try
+        {
+            StartMatch();
+            m_phones[0].Dispose();
+            m_phones[0] = new PhoneProcess();
+            Until(() => m_tv.State is TvRoomState && m_phones[1].Count("DeviceReadyCheckState (4)") == 2, 20);
+
+            // A new phone joins, and the new match ends at its result when that phone leaves.
+            m_phones[0].Send("event UseAsController");
+            Until(() => m_phones[0].Count("DeviceReadyCheckState (4)") == 1, 60);
+            foreach (PhoneProcess phone in m_phones)
+            {
+                phone.Send("event ReadyPressed", "frames 1", "event Continue");
+            }
+            Until(() => m_tv.State is MultiIntroState && m_phones[0].Count("WaitingForTvState (5)") == 1, 10);
+            m_tv.Press("Next");
+            Until(() => m_tv.State is MultiServiceState && m_phones[0].Count("DeviceGameplayState (6)") == 1, 120);
+            m_tv.State.ChangeState(4);
+            Until(() => m_phones[0].Count("DeviceResultState (7)") == 1, 10);
+            m_phones[0].Dispose();
+            m_phones[0] = new PhoneProcess();
+            Until(() => m_tv.State is TvRoomState && m_phones[1].Count("DeviceReadyCheckState (4)") == 3, 20);
+            Assert.Single(m_tv.Root.gameManager.session.players);
+        }
+        finally
+        {
+            Stop();
+        }
+    }
+
+    [Fact]
     public void EachPhonesSwingReachesOnlyItsPlayerAndAPhoneThatLosesTheRoomHasNoNetwork()
     {
         try

@@ -65,15 +65,21 @@ public class SwingTests
     }
 
     [Fact]
-    public void ADragTowardTheFarLeftCornerSendsTheBallThereAndAShortDragDoesNotSwing()
+    public void ADragTowardTheFarLeftCornerSendsTheBallThereAndAShortDragDoesNotSwingNorStrikeTheToss()
     {
         using (GameRun run = StartMatch("DragGameMode"))
         {
             run.FramesUntil<SoloServiceState>(400);
             Player human = Match(run).player;
             Ball ball = Match(run).ball;
+            // A toss that a short drag does not strike lands back in the hand.
+            run.Swipe(1f, 1f);
+            Assert.True(ball.serviceInFlight);
+            run.Frames(90);
+            Assert.False(ball.serviceInFlight);
             // Dragged far aside, the arrow turns no further than toward the court's near left corner.
             Finger(run, TouchPhase.Began, 640f, 100f);
+            Assert.True(ball.serviceInFlight && ball.ready);
             Finger(run, TouchPhase.Moved, 40f, 110f);
             Transform arrow = (human.controller as DragController).arrowFeedback.transform;
             float limit = Vector3.Angle(Vector3.right, new Vector3(0f, 0f, human.court.botLeft.z - 3f) - human.transform.position);
@@ -97,10 +103,18 @@ public class SwingTests
     }
 
     [Fact]
-    public void APhoneSwingReturnsTheBallAndTheTutorialPausesPlayOnceForEachSide()
+    public void APhoneSwingReturnsTheBallAndTheHardCourtsTipsPausePlayOnceForEachSide()
     {
-        using (GameRun run = StartMatch("TennisAcceleroGameMode"))
+        using (GameRun run = new GameRun("InstantTennisMenuGameMode"))
         {
+            // The terms, the first court (the Hard court) and the first character.
+            for (int i = 0; i < 3; i++)
+            {
+                run.Press("Continue");
+            }
+            run.Press("Continue", "TennisAcceleroGameMode");
+            run.Frames(1);
+            run.Press("Continue");
             run.FramesUntil<SoloServiceState>(400);
             TennisGameMode match = Match(run);
             AccelerometerController phone = match.player.controller as AccelerometerController;
@@ -127,7 +141,12 @@ public class SwingTests
             run.Root.MovementController.Detector.Drive.OnStrength(1.5f, 1.5f);
             Assert.Equal(0.99f, phone.m_timingScore);
             UntilInReach(run);
-            Assert.Equal(ServeSide.BACKHAND, match.player.shootType);
+            Assert.Equal(ServeSide.FOREHAND, match.player.shootType);
+            Assert.Contains("[label] title: Forehand", run.TakeOutput());
+            run.Press("DismissCurrentPopup");
+            Stroke(run, 1f);
+            UntilInReach(run);
+            Assert.True(match.player.isHumanAndActive && match.ball.IsShootable(match.player.transform.position, false));
             Assert.DoesNotContain("title:", run.TakeOutput());
             Assert.True(match.enabled);
         }

@@ -39,10 +39,12 @@ internal static class Program
         {
             root.profilePath = a_args[1];
         }
+        GameObject scene = new GameObject("Scene");
+        scene.transform.parent = rootObject.transform;
         foreach (Type sceneType in a_args[0] == "gestures" ? s_gestureScene : Type.EmptyTypes)
         {
             GameObject sceneObject = new GameObject(sceneType.Name);
-            sceneObject.transform.parent = rootObject.transform;
+            sceneObject.transform.parent = scene.transform;
             sceneObject.AddComponent(sceneType);
         }
         rootObject.SetActive(true);
