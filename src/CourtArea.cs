@@ -48,19 +48,6 @@ internal class CourtArea
     }
 
     /// <summary>
-    /// Inside the service box on that side, as a serve must land.
-    /// </summary>
-    internal bool IsInsideCourt(Vector3 a_position, ServeSide a_side)
-    {
-        return IsInServiceBox(a_position, a_side);
-    }
-
-    internal bool IsInsideAnotherCourt(Vector3 a_position)
-    {
-        return IsInside(a_position);
-    }
-
-    /// <summary>
     /// Inside the box between the net and the service line, on the Left (z below 0) or Right side.
     /// </summary>
     internal bool IsInServiceBox(Vector3 a_position, ServeSide a_side)

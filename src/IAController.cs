@@ -178,7 +178,7 @@ internal class IAController : AController
             // Aims from the human's position, not the computer's own.
             posTarget = playerController.transform.position + (dirTarget * distArea);
             sms = GeometryUtil.WithHeight(GeometryUtil.Flatten(posTarget), ball.ballRadius);
-            succesTargetPos = clampInsideCourt ? player.court.IsInsideCourt(sms, player.courtSide) : player.court.IsInsideAnotherCourt(sms);
+            succesTargetPos = clampInsideCourt ? player.court.IsInServiceBox(sms, player.courtSide) : player.court.IsInside(sms);
             // After the 11th rejected try falls back to the base target so the loop cannot spin
             // forever.
             if (tryCount++ >= 10)

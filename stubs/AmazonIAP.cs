@@ -1,9 +1,9 @@
-// Stand-in for the Amazon in-app purchase plugin: its store events, its items and receipts, and a billing that answers unpaid.
+// Stand-in for the Amazon in-app purchase plugin: its store events, its items and receipts; nothing is paid.
 using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The plugin's store events; the plugin raises them, and here only billing (unpaid) or a test's own call does.
+/// The plugin's store events; the plugin raises them, and here only a test's own call does.
 /// </summary>
 public static class AmazonIAPManager
 {
@@ -15,9 +15,6 @@ public static class AmazonIAPManager
     public static Action<AmazonReceipt> purchaseSuccessfulEvent;
     public static Action<string> purchaseFailedEvent;
     public static Action<List<string>, List<AmazonReceipt>> purchaseUpdatesRequestSuccessfulEvent;
-
-    /// <summary>Billing answers unpaid: every purchase request fails, naming the item.</summary>
-    public static void RequestPurchase(string a_itemId) => purchaseFailedEvent?.Invoke(a_itemId);
 }
 
 /// <summary>An item the store offers.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (touches, gyroscope, acceleration, keys, axes), fed by the host.
+// Stand-in for the Unity engine: Input (touches, gyroscope, keys), fed by the host; no stick is fed.
 using System.Collections.Generic;
 
 namespace UnityEngine;
@@ -33,7 +33,6 @@ public class Gyroscope
     public Quaternion attitude = Quaternion.identity;
     public Vector3 rotationRate;
     public Vector3 userAcceleration;
-    public Vector3 gravity;
     public bool enabled;
 }
 
@@ -42,20 +41,13 @@ public static class Input
     private static Touch[] s_touches = new Touch[0];
     private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
     private static readonly HashSet<KeyCode> s_now = new HashSet<KeyCode>();
-    private static readonly HashSet<KeyCode> s_before = new HashSet<KeyCode>();
-    private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
     public static Gyroscope gyro { get; private set; } = new Gyroscope();
-    public static Vector3 acceleration { get; private set; }
     public static Touch[] touches => (Touch[])s_touches.Clone();
-    public static int touchCount => s_touches.Length;
-
-    public static Touch GetTouch(int index) => s_touches[index];
     public static bool GetKey(KeyCode key) => s_now.Contains(key);
-    public static bool GetKeyDown(KeyCode key) => s_now.Contains(key) && !s_before.Contains(key);
-    public static bool GetKeyUp(KeyCode key) => !s_now.Contains(key) && s_before.Contains(key);
 
-    public static float GetAxis(string axisName) => s_axes.TryGetValue(axisName, out float value) ? value : 0f;
+    /// <summary>No stick is fed: every axis is at rest.</summary>
+    public static float GetAxis(string axisName) => 0f;
 
     private static bool s_touchesRead;
 
@@ -67,9 +59,7 @@ public static class Input
         s_touchesRead = false;
     }
 
-    public static void SetAcceleration(Vector3 a_acceleration) => acceleration = a_acceleration;
-
-    /// <summary>Host-facing: the key is read as held from the next frame on; Down/Up last that one frame.</summary>
+    /// <summary>Host-facing: the key is read as held from the next frame on.</summary>
     public static void SetKey(KeyCode a_key, bool a_down)
     {
         if (a_down)
@@ -77,8 +67,6 @@ public static class Input
         else
             s_held.Remove(a_key);
     }
-
-    public static void SetAxis(string a_axisName, float a_value) => s_axes[a_axisName] = a_value;
 
     internal static void Latch()
     {
@@ -97,8 +85,6 @@ public static class Input
             s_touches = kept.ToArray();
         }
         s_touchesRead = true;
-        s_before.Clear();
-        s_before.UnionWith(s_now);
         s_now.Clear();
         s_now.UnionWith(s_held);
     }
@@ -108,9 +94,6 @@ public static class Input
         s_touches = new Touch[0];
         s_held.Clear();
         s_now.Clear();
-        s_before.Clear();
-        s_axes.Clear();
-        acceleration = Vector3.zero;
         gyro = new Gyroscope();
     }
 }

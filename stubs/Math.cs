@@ -206,10 +206,6 @@ public struct Keyframe
     public float inTangent;
     public float outTangent;
 
-    public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-    {
-    }
-
     public Keyframe(float time, float value, float inTangent, float outTangent)
     {
         this.time = time;
@@ -236,21 +232,6 @@ public class AnimationCurve
             m_keys = new List<Keyframe>(value ?? new Keyframe[0]);
             m_keys.Sort((k0, k1) => k0.time.CompareTo(k1.time));
         }
-    }
-
-    public int length => m_keys.Count;
-
-    public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-    public int AddKey(Keyframe key)
-    {
-        int index = 0;
-        while (index < m_keys.Count && m_keys[index].time < key.time)
-            index++;
-        if (index < m_keys.Count && m_keys[index].time == key.time)
-            return -1;
-        m_keys.Insert(index, key);
-        return index;
     }
 
     /// <summary>Cubic Hermite between the two keys around the time; clamped to the end keys outside.</summary>

@@ -113,8 +113,6 @@ public class GameObject : Object
         return default;
     }
 
-    public T[] GetComponents<T>() => m_components.OfType<T>().ToArray();
-
     public T GetComponentInChildren<T>()
     {
         T found = GetComponent<T>();
@@ -152,7 +150,6 @@ public class Component : Object
     }
 
     public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-    public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
     public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
     public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
 }
@@ -187,22 +184,6 @@ public class Transform : Component
     {
         get => m_parent is null ? localRotation : m_parent.rotation * localRotation;
         set => localRotation = m_parent is null ? value : Quaternion.Inverse(m_parent.rotation) * value;
-    }
-
-    public Vector3 forward => rotation * Vector3.forward;
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
-    public int childCount => m_children.Count;
-
-    public Transform GetChild(int index) => m_children[index];
-
-    /// <summary>A direct child by name, or a path of names separated by '/'.</summary>
-    public Transform Find(string n)
-    {
-        Transform current = this;
-        foreach (string part in n.Split('/'))
-            current = current?.m_children.Find(c => c.name == part);
-        return current;
     }
 
     public void SetParent(Transform p, bool worldPositionStays = true)

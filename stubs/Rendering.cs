@@ -137,14 +137,10 @@ public class Rigidbody : Component
 {
     public bool isKinematic;
     public Vector3 velocity;
-    public Vector3 lastForce;
-    public ForceMode lastForceMode;
 
-    /// <summary>Only stores the force; nothing moves.</summary>
+    /// <summary>Nothing moves.</summary>
     public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
     {
-        lastForce = new Vector3(x, y, z);
-        lastForceMode = mode;
     }
 }
 
@@ -164,10 +160,6 @@ public abstract class StateMachineBehaviour : ScriptableObject
     }
 
     public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-    {
-    }
-
-    public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
     }
 }
@@ -194,8 +186,6 @@ public class Animator : Behaviour
 
     public void SetTrigger(string name) => parameters[name] = true;
     public void SetBool(string name, bool value) => parameters[name] = value;
-    public void SetFloat(string name, float value) => parameters[name] = value;
-    public void SetInteger(string name, int value) => parameters[name] = value;
 
     internal void Step()
     {
@@ -220,7 +210,6 @@ public class AudioClip : Object
 public class AudioSource : Behaviour
 {
     public AudioClip clip;
-    public float volume = 1f;
     public bool loop;
 
     public bool isPlaying { get; private set; }

@@ -25,17 +25,6 @@ public class StoreTests
     }
 
     [Fact]
-    public void APurchaseStaysUnpaid()
-    {
-        using (GameRun run = new GameRun("InstantTennisMenuGameMode"))
-        {
-            AmazonIAPManager.RequestPurchase("court");
-            Assert.Equal("court", run.Root.store.FailedPurchase);
-            Assert.Empty(run.Root.store.Owned);
-        }
-    }
-
-    [Fact]
     public void AReleasedStoreHearsNoMoreEvents()
     {
         using (GameRun run = new GameRun("InstantTennisMenuGameMode"))
@@ -75,10 +64,6 @@ public class StoreTests
                 }
             }
             Assert.Equal("LMRL", order);
-
-            TestGameData data = ScriptableObject.CreateInstance<TestGameData>();
-            data.SetCount(3);
-            Assert.Equal(3, data.Count);
         }
     }
 }

@@ -95,18 +95,12 @@ internal static class Program
             case "key":
                 Input.SetKey(Enum.Parse<KeyCode>(a_words[1], true), a_words[2] == "down");
                 break;
-            case "axis":
-                Input.SetAxis(a_words[1], Number(a_words[2]));
-                break;
             case "gyro":
                 Input.gyro.rotationRate = Vector(a_words, 1);
                 Input.gyro.userAcceleration = a_words.Length > 4 ? Vector(a_words, 4) : Vector3.zero;
                 break;
             case "attitude":
                 Input.gyro.attitude = new Quaternion(Number(a_words[1]), Number(a_words[2]), Number(a_words[3]), Number(a_words[4]));
-                break;
-            case "accel":
-                Input.SetAcceleration(Vector(a_words, 1));
                 break;
             case "hotspot":
                 HotSpot.Feed(a_words[1], Number(a_words[2]));
