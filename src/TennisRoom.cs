@@ -140,9 +140,13 @@ internal class TennisRoom
                 root.audio.StopSFXLoop(m_jingleId, true);
                 break;
             case "Join":
-                // The phone plays as the character of its index, in the order the phones joined.
+                // The phone plays as the first character that no player in the session plays.
                 List<CharacterData> characters = root.GameDataManager.GetCharacterDatas();
-                int index = session.players.Count;
+                int index = 0;
+                while (index < session.players.Count && session.players.Exists(player => player.name == characters[index % characters.Count].characterName))
+                {
+                    index++;
+                }
                 session.players.Add(new PlayerEntry { playerId = a_clientId, audioTag = a_clientId, name = characters[index % characters.Count].characterName });
                 m_network.Send(a_clientId, "OnJoinSuccess " + index);
                 break;

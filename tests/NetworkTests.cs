@@ -238,6 +238,7 @@ public class NetworkTests
                 phone.Send("event ReadyPressed", "frames 1", "event Continue");
             }
             Until(() => m_tv.State is MultiIntroState && m_phones[0].Count("WaitingForTvState (5)") == 1, 10);
+            Assert.NotEqual(m_tv.Root.gameManager.session.GetPlayer(0).name, m_tv.Root.gameManager.session.GetPlayer(1).name);
             m_tv.Press("Next");
             Until(() => m_tv.State is MultiServiceState && m_phones[0].Count("DeviceGameplayState (6)") == 1, 120);
             m_tv.State.ChangeState(4);
