@@ -43,12 +43,19 @@ internal class ASwipeController : AHumanController
 	protected virtual void OnSwipeStart(TrackedSwipe a_swipe)
 	{
 		currentSwipe = a_swipe;
-		if (ball.ready)
+		if (ball.ready && !ball.serviceInFlight)
 		{
-			// A swipe starting on an incoming ball fires a straight shot at once; its end fires a
-			// second event.
+			// A swipe starting on the held ball tosses it; its end strikes the toss with the
+			// swipe's strength.
 			ServiceLocator<GameRoot>.Instance.InputManager.TriggerEvent("Action", CreateEventParameter(player, ServeSide.STRAIGHT));
 		}
+	}
+	
+	internal override void UnsubscribeGameEvents()
+	{
+		base.UnsubscribeGameEvents();
+		swipeManager.onSwipeStarted -= OnSwipeStart;
+		swipeManager.onSwipeEnded -= OnSwipeEnd;
 	}
 	
 	protected virtual void OnSwipeEnd(TrackedSwipe a_swipe)

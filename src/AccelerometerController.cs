@@ -253,7 +253,7 @@ internal class AccelerometerController : AHumanController
 			randomTimingScore = Random.value;
 		}
 		
-		// To lower the challenge for the player, forces better timing if it is not a strong shoot
+		// To lower the challenge for the player, forces better timing on a strong shoot
 		if (m_isStrongShoot)
 		{
 			// Strong shots never get a timing below 0.6; 0.3 becomes 0.6.

@@ -181,7 +181,7 @@ internal class IAController : AController
             succesTargetPos = clampInsideCourt ? player.court.IsInServiceBox(sms, player.courtSide) : player.court.IsInside(sms);
             // After the 11th rejected try falls back to the base target so the loop cannot spin
             // forever.
-            if (tryCount++ >= 10)
+            if (!succesTargetPos && tryCount++ >= 10)
             {
                 return base.FindTargetPosition(clampInsideCourt);
             }

@@ -47,7 +47,7 @@ class LoadingTweenSynchronizer : MonoBehaviour
 		}
 
 		// Launch group animations
-		if(this.elapsedTime > this.timeBetweenGroups)
+		if(this.groupStarted && this.elapsedTime > this.timeBetweenGroups)
 		{
 			// Subtracting rather than zeroing keeps the leftover time, so the cycle does not drift
 			// with frame length.

@@ -48,14 +48,15 @@ internal class ManagedValueCurve : MonoBehaviour {
 			if (ServiceLocator<GameRoot>.Instance.MovementController.GyroTracker.AngleHistory.Count > 0)
 			{
 				valueList.Add (new TimedValue<float> (ServiceLocator<GameRoot>.Instance.MovementController.GyroTracker.AngleHistory.First.Value.Values [valueIndex], 0.0f, 0.0f));
+				float angleDuration = 0.0f;
 				foreach (TimedValue<float[]> rawValues in ServiceLocator<GameRoot>.Instance.MovementController.GyroTracker.AngleHistory)
 				{
 					valueList.Add (new TimedValue<float> (rawValues.Values [valueIndex], rawValues.Duration, rawValues.Time));
+					angleDuration += rawValues.Duration;
 				}
 				
-				// The angle curve is spaced by the raw window's total time, not the angle
-				// history's, so its points may not span the width.
-				Draw (valueList, ServiceLocator<GameRoot>.Instance.MovementController.GyroTracker.SampleWindow.TotalDuration);
+				// The angle curve is spaced by the angle history's own total time.
+				Draw (valueList, angleDuration);
 			}
 		}
 	}

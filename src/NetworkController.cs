@@ -104,7 +104,7 @@ internal class NetworkController : AHumanController
             randomTimingScore = Random.value;
         }
 
-        // To lower the challenge for the player, forces better timing if it is not a strong shoot
+        // To lower the challenge for the player, forces better timing on a strong shoot
         if (m_isStrongShoot)
         {
             return Mathf.Clamp(randomTimingScore, 0.6f, 1f);

@@ -40,9 +40,9 @@ internal class PowerFxEmitter : MonoBehaviour
 			gameObject.transform.parent = base.transform;
 			gameObject.transform.localScale = Vector3.zero;
 			PowerFxParticle powerFxParticle = gameObject.GetComponent<PowerFxParticle>();
-			// The last star carries the remainder: 12 gives 5, 5, 2. An exact multiple such as 10
-			// leaves the last star at 0.
-			powerFxParticle.cmi(this, (i == particleCount - 1) ? (totalStars % ratioPerStar) : ratioPerStar);
+			// The last star carries the remainder: 12 gives 5, 5, 2; an exact multiple such as 10
+			// gives 5, 5.
+			powerFxParticle.cmi(this, (i == particleCount - 1) ? (totalStars - ratioPerStar * i) : ratioPerStar);
 			powerFxParticle.cls += new GyroSource(OnParticleSpawnFinished);
 			particles.Add(powerFxParticle);
 		}

@@ -32,9 +32,8 @@ internal class SwipeManager : MonoBehaviour
 			if (touch.phase == TouchPhase.Began)
 			{
 				TrackedSwipe newSwipe = new TrackedSwipe(touch.position, timestamp, touch.fingerId);				
-				// Dictionary.Add throws if this finger id is still tracked, which happens when an
-				// end phase was never seen.
-				activeSwipes.Add(touch.fingerId, newSwipe);
+				// A finger id still tracked, whose end phase was never seen, starts its swipe anew.
+				activeSwipes[touch.fingerId] = newSwipe;
 				
 				if (onSwipeStarted != null)
 					onSwipeStarted(newSwipe);

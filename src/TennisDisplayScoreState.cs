@@ -88,16 +88,11 @@ public class TennisDisplayScoreState : AInstantTennisState
         return base.GetNextState();
     }
 
-    internal override void OnPostEnter()
-    {
-        base.OnPostEnter();
-        // The panel is deactivated right after entry, once the view has been set up.
-        ServiceLocator<GameRoot>.Instance.uiManager.DeactivatePanel("DisplayScorePanel");
-    }
-
     internal override void OnLeave()
     {
         base.OnLeave();
+        // The panel shows the score for the whole state and goes with it.
+        ServiceLocator<GameRoot>.Instance.uiManager.DeactivatePanel("DisplayScorePanel");
         _view.SetMiddleText(string.Empty);
         if (tennisMode.cheeringSoundId != -1)
         {

@@ -94,7 +94,11 @@ public class MatchTests
             run.FramesUntil<TennisDisplayScoreState>(200);
             Assert.Equal(0, match.gameScore.huPlayer.Points);
             Assert.Equal(1, match.gameScore.huOpponent.Points);
+            // The score stays on screen until the next serve.
+            GameObject scorePanel = run.Root.GetComponentInChildren<DisplayScorePanel>().gameObject;
+            Assert.True(scorePanel.activeSelf);
             run.FramesUntil<SoloServiceState>(200);
+            Assert.False(scorePanel.activeSelf);
             Assert.Same(match.opponent, match.ball.holder);
         }
     }

@@ -144,6 +144,15 @@ public class MotionTests
             Assert.Equal(new Vector2(200f, 20f), ended[0].Displacement);
             Assert.Equal(new Vector2(-20f, -250f), ended[1].Displacement);
             Assert.True(ended[1].Duration >= ended[0].Duration);
+
+            // A finger whose end was missed begins its swipe anew.
+            Input.SetTouches(Finger(0, TouchPhase.Began, 100f, 100f));
+            run.Frames(1);
+            Input.SetTouches(Finger(0, TouchPhase.Began, 400f, 400f));
+            run.Frames(1);
+            Input.SetTouches(Finger(0, TouchPhase.Ended, 450f, 400f));
+            run.Frames(1);
+            Assert.Equal(new Vector2(50f, 0f), ended[2].Displacement);
         }
     }
 

@@ -31,6 +31,17 @@ public class PowerFxTests
             Assert.Equal(new[] { 5f, 5f, 2f }, first);
             Assert.Equal(first, second);
             Assert.False(emitter);
+
+            // An exact multiple of a star's share fills every star.
+            PowerFxEmitter exact = new GameObject("Emitter").AddComponent<PowerFxEmitter>();
+            exact.particlePrefab = star;
+            List<float> shares = new List<float>();
+            exact.Emit(10f, exact.transform, shares.Add, null);
+            for (int i = 0; i < 40 && exact; i++)
+            {
+                run.Frames(1);
+            }
+            Assert.Equal(new[] { 5f, 5f }, shares);
         }
     }
 }

@@ -103,6 +103,24 @@ public class SwingTests
     }
 
     [Fact]
+    public void ADragBegunUnderTheTossStrikesItOnceAtItsEnd()
+    {
+        using (GameRun run = StartMatch("DragGameMode"))
+        {
+            run.FramesUntil<SoloServiceState>(400);
+            Ball ball = Match(run).ball;
+            run.Swipe(1f, 1f);
+            List<ServeSide> swings = Swings(run);
+            Finger(run, TouchPhase.Began, 640f, 100f);
+            Assert.True(ball.serviceInFlight && ball.ready);
+            Finger(run, TouchPhase.Ended, 630f, 480f);
+            Input.SetTouches();
+            Assert.Single(swings);
+            Assert.False(ball.ready);
+        }
+    }
+
+    [Fact]
     public void APhoneSwingReturnsTheBallAndTheHardCourtsTipsPausePlayOnceForEachSide()
     {
         using (GameRun run = new GameRun("InstantTennisMenuGameMode"))
