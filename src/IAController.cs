@@ -18,30 +18,30 @@ internal class IAController : AController
     private float wrongShootRate = 80f;
 
     // ACCESOR
-    private AHumanController playerController
+    private AHumanController humanController
     {
         get
         {
-            // Is null when m_player's controller is not human, and callers dereference it.
-            return m_player.controller as AHumanController;
+            // Is null when m_humanPlayer's controller is not human, and callers dereference it.
+            return m_humanPlayer.controller as AHumanController;
         }
     }
 
     // Private attribute
-    private float minTime = 0f;
+    private float missChance = 0f;
     private float curTime = 0f;
     private int playingStrongShootCount;
-    private bool hasCu;
+    private bool hasDecidedShot;
     private bool _isMiss;
     private bool _isStrongShoot;
     private bool m_hasHitServe = false;
-    private int playingStrongShootCuCount;
-    private Player m_player;
+    private int strongShootCoeffIndex;
+    private Player m_humanPlayer;
     private IAData iaData;
 
     private void Start()
     {
-        m_player = m_topLevelManager.player;
+        m_humanPlayer = m_topLevelManager.player;
     }
 
     // Update is called once per frame
@@ -55,8 +55,8 @@ internal class IAController : AController
         }
         else
         {
-            if (hasCu)
-                hasCu = false;
+            if (hasDecidedShot)
+                hasDecidedShot = false;
         }
     }
 
@@ -88,21 +88,21 @@ internal class IAController : AController
     {
         if (ball.IsShootable(player.transform.position, false))
         {
-            // hasCu limits the rally decision to one per incoming ball; it is cleared only when
-            // this player is not active.
-            if (!ball.pointOver && !hasCu)
+            // hasDecidedShot limits the rally decision to one per incoming ball; it is cleared only
+            // when this player is not active.
+            if (!ball.pointOver && !hasDecidedShot)
             {
-                hasCu = true;
-                minTime = 0;
+                hasDecidedShot = true;
+                missChance = 0;
                 
-                if(playerController.hasFail)
+                if(humanController.hasFail)
                 {
-                    // When the human has failed, minTime 1 makes Random.value > 1 impossible, so
-                    // the shot is always a miss.
-                    minTime = 1f;
+                    // When the human has failed, missChance 1 makes Random.value > 1 impossible,
+                    // so the shot is always a miss.
+                    missChance = 1f;
                 }
                 
-                FireEvent(Random.value > minTime);
+                FireEvent(Random.value > missChance);
             }
         }
     }
@@ -136,7 +136,7 @@ internal class IAController : AController
         if (!_isStrongShoot)
         {
             // A non-strong shot restarts the strong-shot coefficient sequence.
-            playingStrongShootCuCount = 0;
+            strongShootCoeffIndex = 0;
         }
         return _isStrongShoot;
     }
@@ -159,7 +159,7 @@ internal class IAController : AController
         Vector3 dirTarget;
         float angleTarget;
         Vector3 posTarget;
-        Vector3 sms;
+        Vector3 groundTarget;
         do
         {
             angleTarget = GenerateRandomAngle();
@@ -176,9 +176,9 @@ internal class IAController : AController
                 distArea = Random.Range(iaData.targetRangeMin, iaData.targetRangeMax);
             }
             // Aims from the human's position, not the computer's own.
-            posTarget = playerController.transform.position + (dirTarget * distArea);
-            sms = GeometryUtil.WithHeight(GeometryUtil.Flatten(posTarget), ball.ballRadius);
-            succesTargetPos = clampInsideCourt ? player.court.IsInServiceBox(sms, player.courtSide) : player.court.IsInside(sms);
+            posTarget = humanController.transform.position + (dirTarget * distArea);
+            groundTarget = GeometryUtil.WithHeight(GeometryUtil.Flatten(posTarget), ball.ballRadius);
+            succesTargetPos = clampInsideCourt ? player.court.IsInServiceBox(groundTarget, player.courtSide) : player.court.IsInside(groundTarget);
             // After the 11th rejected try falls back to the base target so the loop cannot spin
             // forever.
             if (!succesTargetPos && tryCount++ >= 10)
@@ -186,7 +186,7 @@ internal class IAController : AController
                 return base.FindTargetPosition(clampInsideCourt);
             }
         } while (!succesTargetPos);
-        return sms;
+        return groundTarget;
     }
 
     private float GenerateRandomAngle()
@@ -219,29 +219,28 @@ internal class IAController : AController
             }
         }
 
-        float convertedAngle = Mathf.Deg2Rad * finalAngle;
-        return convertedAngle;
+        return Mathf.Deg2Rad * finalAngle;
     }
 
     private Vector3 GetPositionFar()
     {
-        Vector3 sms = Vector3.zero;
-        sms.x = Mathf.Lerp(player.court.botCenter.x, player.court.topLeft.x, Random.Range(0.75f, 1f));
-        sms.z = Mathf.Lerp(player.court.topLeft.z, player.court.topRight.z, Random.Range(0, 0.2f));
+        Vector3 farPosition = Vector3.zero;
+        farPosition.x = Mathf.Lerp(player.court.botCenter.x, player.court.topLeft.x, Random.Range(0.75f, 1f));
+        farPosition.z = Mathf.Lerp(player.court.topLeft.z, player.court.topRight.z, Random.Range(0, 0.2f));
 
-        if (player.transform.position.z > 0f && sms.z > 0f || player.transform.position.z < 0f && sms.z < 0f)
-            sms.z *= -1;
+        if (player.transform.position.z > 0f && farPosition.z > 0f || player.transform.position.z < 0f && farPosition.z < 0f)
+            farPosition.z *= -1;
         else
         {
             if (player.transform.position.z == 0)
             {
                 if (Random.value > 0.5f)
                 {
-                    sms.z *= -1;
+                    farPosition.z *= -1;
                 }
             }
         }
-        return sms;
+        return farPosition;
     }
 
     private Vector2 PlannedReceptionPosition()
@@ -250,13 +249,13 @@ internal class IAController : AController
         float cos = Mathf.Cos(angle);
         float sin = Mathf.Sin(angle);
         float ratio = Random.value;
-        return GeometryUtil.ToGroundPlane(m_player.transform.position) + new Vector2(cos * iaData.targetRangeMax * ratio, sin * iaData.targetRangeMax * ratio);
+        return GeometryUtil.ToGroundPlane(m_humanPlayer.transform.position) + new Vector2(cos * iaData.targetRangeMax * ratio, sin * iaData.targetRangeMax * ratio);
     }
 
     internal override void ResetState ()
     {
         playingStrongShootCount = 0;
-        playingStrongShootCuCount = 0;
+        strongShootCoeffIndex = 0;
         base.ResetState ();
     }
 
@@ -283,9 +282,9 @@ internal class IAController : AController
         {
             // Index is clamped, so after the list runs out the last coefficient repeats; an empty
             // list would throw.
-            float coeff = iaData.strongShootCoeff[Mathf.Clamp(playingStrongShootCuCount, 0, iaData.strongShootCoeff.Count - 1)];
+            float coeff = iaData.strongShootCoeff[Mathf.Clamp(strongShootCoeffIndex, 0, iaData.strongShootCoeff.Count - 1)];
             // Reading this property advances the sequence, so read it once per shot.
-            playingStrongShootCuCount++;
+            strongShootCoeffIndex++;
             return coeff;
         }
     }

@@ -16,7 +16,7 @@ internal class PowerFxEmitter : MonoBehaviour
 
 	protected int particleCount;
 
-	protected float totalStars;
+	protected float totalRatio;
 
 	protected ParticleProgressHandler onParticleFinished;
 
@@ -31,19 +31,19 @@ internal class PowerFxEmitter : MonoBehaviour
 		// destroyed.
 		onParticleFinished += firstHandler;
 		onParticleFinished += secondHandler;
-		totalStars = ratioToGenerate;
+		totalRatio = ratioToGenerate;
 		// One star per ratioPerStar of ratio, rounded up: 12 with 5 per star gives 3 stars.
 		particleCount = Mathf.CeilToInt(ratioToGenerate / ratioPerStar);
 		for (int i = 0; i < particleCount; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(particlePrefab, base.transform.position, base.transform.rotation) as GameObject;
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = Vector3.zero;
-			PowerFxParticle powerFxParticle = gameObject.GetComponent<PowerFxParticle>();
+			GameObject starObject = UnityEngine.Object.Instantiate(particlePrefab, base.transform.position, base.transform.rotation);
+			starObject.transform.parent = base.transform;
+			starObject.transform.localScale = Vector3.zero;
+			PowerFxParticle powerFxParticle = starObject.GetComponent<PowerFxParticle>();
 			// The last star carries the remainder: 12 gives 5, 5, 2; an exact multiple such as 10
 			// gives 5, 5.
-			powerFxParticle.cmi(this, (i == particleCount - 1) ? (totalStars - ratioPerStar * i) : ratioPerStar);
-			powerFxParticle.cls += new GyroSource(OnParticleSpawnFinished);
+			powerFxParticle.Init(this, (i == particleCount - 1) ? (totalRatio - ratioPerStar * i) : ratioPerStar);
+			powerFxParticle.onSpawnFinished += OnParticleSpawnFinished;
 			particles.Add(powerFxParticle);
 		}
 		ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Star_Pop", false, false, true);
@@ -52,22 +52,22 @@ internal class PowerFxEmitter : MonoBehaviour
 	internal void Collapse()
 	{
 		isCollapsing = true;
-		int num = 0;
+		int collapseIndex = 0;
 		foreach (PowerFxParticle particle in particles)
 		{
 			// Staggers collapse so star n starts n times timeBetweenCollapse later.
-			particle.cmi((float)num * timeBetweenCollapse);
-			num++;
+			particle.Collapse(collapseIndex * timeBetweenCollapse);
+			collapseIndex++;
 		}
 	}
 
-	internal void RemoveParticle(PowerFxParticle part)
+	internal void RemoveParticle(PowerFxParticle a_particle)
 	{
 		if (onParticleFinished != null)
 		{
-			onParticleFinished(part.clr);
+			onParticleFinished(a_particle.share);
 		}
-		particles.Remove(part);
+		particles.Remove(a_particle);
 		// The emitter destroys itself once the last star is removed; with zero stars this never
 		// happens.
 		if (particles.Count == 0)

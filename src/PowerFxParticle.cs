@@ -19,12 +19,12 @@ internal class PowerFxParticle : MonoBehaviour
 	/// <summary>
 	/// Raised once the star has grown.
 	/// </summary>
-	internal GyroSource cls;
+	internal GyroSource onSpawnFinished;
 
 	/// <summary>
 	/// The share of power the star carries.
 	/// </summary>
-	internal float clr;
+	internal float share;
 
 	private PowerFxEmitter m_emitter;
 	private float m_elapsed;
@@ -32,16 +32,16 @@ internal class PowerFxParticle : MonoBehaviour
 	private bool m_isCollapsing;
 	private float m_collapseDelay;
 
-	internal void cmi(PowerFxEmitter a_emitter, float a_share)
+	internal void Init(PowerFxEmitter a_emitter, float a_share)
 	{
 		m_emitter = a_emitter;
-		clr = a_share;
+		share = a_share;
 	}
 
 	/// <summary>
 	/// Collapses the star after the delay.
 	/// </summary>
-	internal void cmi(float a_delay)
+	internal void Collapse(float a_delay)
 	{
 		m_isCollapsing = true;
 		m_collapseDelay = a_delay;
@@ -57,9 +57,9 @@ internal class PowerFxParticle : MonoBehaviour
 			if (m_elapsed >= spawnDuration)
 			{
 				m_isSpawned = true;
-				if (cls != null)
+				if (onSpawnFinished != null)
 				{
-					cls();
+					onSpawnFinished();
 				}
 			}
 		}

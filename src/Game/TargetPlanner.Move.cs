@@ -27,7 +27,7 @@ namespace Game
 		/// The offset from the reception point where the player meets the ball: a step behind it
 		/// and a step aside, on the side the player comes from, forehand or backhand.
 		/// </summary>
-		private Vector3 cka(Vector3 a_reception)
+		private Vector3 ComputeCounterOffset(Vector3 a_reception)
 		{
 			baseCounterOffset = new Vector3(Mathf.Sign(anchorPosition.x), 0f, Mathf.Sign(player.transform.position.z - a_reception.z));
 			return baseCounterOffset;
@@ -36,7 +36,7 @@ namespace Game
 		/// <summary>
 		/// The position kept on the player's own half, out of the net, on the ground.
 		/// </summary>
-		private Vector3 ckc(Vector3 a_position)
+		private Vector3 ClampToOwnHalf(Vector3 a_position)
 		{
 			float side = Mathf.Sign(anchorPosition.x);
 			float x = side * Mathf.Clamp(side * a_position.x, 2f, CourtArea.HalfLength + 8f);

@@ -28,10 +28,10 @@ namespace Game
 
 		internal bool isPlannerActive;
 
-		internal TargetPlanner(Player p, Ball b)
+		internal TargetPlanner(Player a_player, Ball a_ball)
 		{
-			player = p;
-			ball = b;
+			player = a_player;
+			ball = a_ball;
 		}
 
 		private Vector3 TargetPosition
@@ -50,10 +50,10 @@ namespace Game
 					Vector3 reception = ball.ReceptionPoint;
 					// The counter offset is cached in a field as a side effect each time the
 					// target is read.
-					ball_counterCoordOffset = cka(reception);
+					ball_counterCoordOffset = ComputeCounterOffset(reception);
 					vector = reception + ball_counterCoordOffset;
 				}
-				return ckc(vector);
+				return ClampToOwnHalf(vector);
 			}
 		}
 	}
