@@ -18,10 +18,10 @@ internal class BallMarkGround : MonoBehaviour
     void Update()
     {
         elapsedTime += Time.deltaTime;
-        Color c = tintMaterial.GetColor("_TintColor");
+        Color tint = tintMaterial.GetColor("_TintColor");
         // Alpha falls linearly from 0.5 to 0 over lifetime, reaching zero as Destroy fires; e.g.
         // lifetime 3, elapsed 1.5 gives 0.25.
-        c.a = 0.5f*(1f - (elapsedTime/lifetime));
-        tintMaterial.SetColor("_TintColor", c);
+        tint.a = 0.5f*(1f - (elapsedTime/lifetime));
+        tintMaterial.SetColor("_TintColor", tint);
     }
 }

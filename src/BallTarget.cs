@@ -10,20 +10,20 @@ internal class BallTarget : MonoBehaviour
     /// Replaces only RGB, keeping each sprite's and material's existing alpha so fades or
     /// transparency set elsewhere survive.
     /// </summary>
-    internal void SetTint(Color clr)
+    internal void SetTint(Color a_color)
     {
         foreach (SpriteRenderer spriteRenderer in sprites)
         {
-            Color c = clr;
-            c.a = spriteRenderer.color.a;
-            spriteRenderer.color = c;
+            Color tint = a_color;
+            tint.a = spriteRenderer.color.a;
+            spriteRenderer.color = tint;
         }
 
         foreach (Renderer renderer in renderers)
         {
-            Color c = clr;
-            c.a = renderer.material.GetColor("_TintColor").a;
-            renderer.material.SetColor("_TintColor", c);
+            Color tint = a_color;
+            tint.a = renderer.material.GetColor("_TintColor").a;
+            renderer.material.SetColor("_TintColor", tint);
         }
     }
 }

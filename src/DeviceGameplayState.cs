@@ -72,7 +72,7 @@ class DeviceGameplayState : ADeviceRoomState
         // Serve input is sent only while serving on this player's turn.
         if (isService && isMyTurn)
         {
-            ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Service, new MovementData(), -1);
+            ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Service, new MovementData(), NetworkManager.TvId);
         }
     }
 
@@ -86,7 +86,7 @@ class DeviceGameplayState : ADeviceRoomState
             MovementData data = new MovementData();
             data.Sensitivity = ratio;
 
-            ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Shot, data, -1);
+            ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Shot, data, NetworkManager.TvId);
         }
     }
 
@@ -94,12 +94,12 @@ class DeviceGameplayState : ADeviceRoomState
     {
         // Forehand and backhand are sent whatever the turn; their strength follows in a separate
         // Shot event.
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Forehand, new MovementData(), -1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Forehand, new MovementData(), NetworkManager.TvId);
     }
 
     protected void OnBackhandEnter(float a_rotationRatioX, float a_rotationRatioY)
     {
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Backhand, new MovementData(), -1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Backhand, new MovementData(), NetworkManager.TvId);
     }
 
     protected void OnShootStrengthCaptured(float a_peak, float a_average)
@@ -107,7 +107,7 @@ class DeviceGameplayState : ADeviceRoomState
         MovementData data = new MovementData();
         // The average is sent unscaled, unlike the serve, which is mapped to 0..1.
         data.Sensitivity = a_average;
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Shot, data, -1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.RemoteMediaTouch(InputEventType.Shot, data, NetworkManager.TvId);
     }
 
     private void OnExitGameplayReceived()

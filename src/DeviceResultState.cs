@@ -44,17 +44,17 @@ class DeviceResultState : ADeviceRoomState
         ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.OnRestartGame -= OnPlayAgainReceived;
     }
 
-    internal void OnPlayAgainPressed(BKEventParameter a)
+    internal void OnPlayAgainPressed(BKEventParameter a_args)
     {
         // Only a request to the TV; the state changes when OnRestartGame arrives.
         resultPanel.ShowPanel(true);
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendMenuClick(BKEventType.PlayAgain.ToString(), string.Empty, -1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendMenuClick(BKEventType.PlayAgain.ToString(), string.Empty, NetworkManager.TvId);
     }
 
     protected override void OnBackPressed(BKEventParameter a_args)
     {
         // Back is forwarded to the TV instead of changing state here.
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendMenuClick(BKEventType.BackToMenu.ToString(), string.Empty, -1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.SendMenuClick(BKEventType.BackToMenu.ToString(), string.Empty, NetworkManager.TvId);
     }
 
     internal void OnPlayAgainReceived()
@@ -62,7 +62,7 @@ class DeviceResultState : ADeviceRoomState
         ChangeState(6);
     }
 
-    internal void OnGoBackPressed(BKEventParameter a)
+    internal void OnGoBackPressed(BKEventParameter a_args)
     {
         // Returns to waiting for players without sending anything to the TV.
         ChangeState(3);

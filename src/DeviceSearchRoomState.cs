@@ -82,7 +82,7 @@ class DeviceSearchRoomState : BKMenuState
     protected void OnConnectionSuccess(int a_clientId)
     {
         // Connecting is not enough; the phone must also join the room before moving on.
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.Join(-1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.Join(NetworkManager.TvId);
     }
     
     protected void OnJoinSuccess(int a_charIndex)

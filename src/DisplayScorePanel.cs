@@ -15,20 +15,20 @@ internal class DisplayScorePanel : BKPanel
     /// <summary>
     /// Shows both scores with a dash between them.
     /// </summary>
-    internal void SetScore(string p, string o)
+    internal void SetScore(string a_playerScore, string a_opponentScore)
     {
-        scorePlayer.text = p;
-        scoreOpponent.text = o;
+        scorePlayer.text = a_playerScore;
+        scoreOpponent.text = a_opponentScore;
         middle.text = "-";
     }
 
     /// <summary>
     /// Clears both scores so only the middle text shows, for messages replacing the score.
     /// </summary>
-    internal void SetMiddleText(string str)
+    internal void SetMiddleText(string a_text)
     {
         scorePlayer.text = string.Empty;
         scoreOpponent.text = string.Empty;
-        middle.text = str;
+        middle.text = a_text;
     }
 }

@@ -88,12 +88,12 @@ internal class FieldSelectionState : ATennisMenuState
         }
 	}
 
-    internal void OnFieldCarouselNext(BKEventParameter a)
+    internal void OnFieldCarouselNext(BKEventParameter a_args)
     {
         _panel.Next();
     }
 
-    internal void OnFieldCarouselPrevious(BKEventParameter a)
+    internal void OnFieldCarouselPrevious(BKEventParameter a_args)
     {
         _panel.Previous();
     }

@@ -29,9 +29,9 @@ public class ServiceIdleVariation : StateMachineBehaviour {
 
 	}
 
-	void Check(Animator a)
+	void Check(Animator a_animator)
 	{
 		if(Random.value < _chances)
-			a.SetTrigger("ServiceVariation");
+			a_animator.SetTrigger("ServiceVariation");
 	}
 }

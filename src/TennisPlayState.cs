@@ -34,7 +34,7 @@ internal class TennisPlayState : AInstantTennisState
 
         ball = tennisMode.ball;
         // The rebound flag and trail are active only during play and are turned off again in
-        // OnExit.
+        // OnLeave.
         ball.reboundFlag = true;
 
         player = tennisMode.player;
@@ -117,12 +117,12 @@ internal class TennisPlayState : AInstantTennisState
         ServiceLocator<GameRoot>.Instance.InputManager.RemoveEventListener("BallFirstRebound", HandleBallFirstRebound);
     }
 
-    internal void HandleMissed(BKEventParameter a)
+    internal void HandleMissed(BKEventParameter a_args)
     {
-        mView.TriggerFX(a.Value);
+        mView.TriggerFX(a_args.Value);
     }
 
-    internal virtual void HandlePoint(BKEventParameter a)
+    internal virtual void HandlePoint(BKEventParameter a_args)
     {
         // Trigger arrows
         if (tennisMode.arrows != null)
@@ -134,11 +134,11 @@ internal class TennisPlayState : AInstantTennisState
         }
     }
 
-    internal void HandleAction(BKEventParameter a)
+    internal void HandleAction(BKEventParameter a_args)
     {
-        Player battler = a.parameter as Player;
+        Player battler = a_args.parameter as Player;
         // extraParameter must hold a boxed int serve side, or the cast throws.
-        ServeSide serveSide = (ServeSide)(int)a.extraParameter;
+        ServeSide serveSide = (ServeSide)(int)a_args.extraParameter;
 
         if (battler != null)
         {
@@ -146,24 +146,24 @@ internal class TennisPlayState : AInstantTennisState
         }
     }
 
-    internal virtual void HandleBallFault(BKEventParameter a)
+    internal virtual void HandleBallFault(BKEventParameter a_args)
     {
-        BallFaultInfo fault = a.extraParameter as BallFaultInfo;
+        BallFaultInfo fault = a_args.extraParameter as BallFaultInfo;
         Vector2 textPosition = new Vector2(0f, 0.5f);
         string text = string.Empty;
 
         faultArrow.transform.position = fault.position;
         faultArrow.SetActive(true);
 
-        // Fault type 0 means out; any other type is shown as a second bounce.
-        if ((int)fault.faultType == 0)
+        // An out fault is shown as out; any other type as a second bounce.
+        if (fault.faultType == BallFaultType.OUT)
             text = "Out";
         else
             text = "2nd Bounce";
 
         // The text appears on the left quarter for the player's own fault and on the right quarter
         // otherwise.
-        if ((a.parameter as Player).Equals(player))
+        if ((a_args.parameter as Player).Equals(player))
             textPosition.x = 0.25f;
         else
             textPosition.x = 0.75f;
@@ -171,16 +171,16 @@ internal class TennisPlayState : AInstantTennisState
         ServiceLocator<GameRoot>.Instance.uiManager.floatingTextCanvas.uiFloatingTextManager.ShowText(text, textPosition);
     }
 
-    internal void HandleTooFar(BKEventParameter a)
+    internal void HandleTooFar(BKEventParameter a_args)
     {
 
     }
 
-    internal void HandleBallFirstRebound(BKEventParameter a)
+    internal void HandleBallFirstRebound(BKEventParameter a_args)
     {
-        // Any message other than "0" marks the player's row.
-        bool playerRow = !a.Value.Equals("0");
-        player.animHandler.AnimWhenServe(a.parameter as Player, playerRow);
-        opponent.animHandler.AnimWhenServe(a.parameter as Player, playerRow);
+        // Any message other than "0" means the ball bounced inside.
+        bool isInside = !a_args.Value.Equals("0");
+        player.animHandler.AnimWhenServe(a_args.parameter as Player, isInside);
+        opponent.animHandler.AnimWhenServe(a_args.parameter as Player, isInside);
     }
 }

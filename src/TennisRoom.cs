@@ -34,8 +34,8 @@ internal class TennisRoom
         m_network = a_network;
     }
 
-    // The phone's messages. a_clientId is the connection they go on: the phone's callers pass -1,
-    // its connection to the TV.
+    // The phone's messages. a_clientId is the connection they go on: the phone's callers pass
+    // NetworkManager.TvId, its connection to the TV.
 
     internal void Join(int a_clientId)
     {

@@ -10,9 +10,9 @@ public class TestGameData : AUnlockable
     {
     }
 
-    override internal void SetCount(int a)
+    override internal void SetCount(int a_count)
     {
-		Count = a;
+		Count = a_count;
     }
 
 	// Use this for initialization

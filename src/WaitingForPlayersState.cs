@@ -70,6 +70,6 @@ class WaitingForPlayersState : ADeviceRoomState
 
     private void OnComeBackFromCalibration()
     {
-        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.FinishCalibration(-1);
+        ServiceLocator<GameRoot>.Instance.NetworkManager.TennisRoom.FinishCalibration(NetworkManager.TvId);
     }
 }

@@ -319,7 +319,7 @@ public class NetworkTests
             phone.Root.MovementController.Detector.Drive.OnEnter += (x, y) => strokes.Add("forehand");
             foreach (string ballSide in new[] { "BACKHAND", "FOREHAND" })
             {
-                phone.Root.NetworkManager.TennisRoom.Receive(-1, "OnTennisState 0 False True " + ballSide);
+                phone.Root.NetworkManager.TennisRoom.Receive(NetworkManager.TvId, "OnTennisState 0 False True " + ballSide);
                 // A light forehand push, 0.3 g: past the forehand margin only when the ball comes to it.
                 Input.gyro.rotationRate = new Vector3(0f, 6f, 0f);
                 Input.gyro.userAcceleration = new Vector3(0f, 0f, 0.3f);

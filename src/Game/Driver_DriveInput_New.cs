@@ -55,13 +55,13 @@ namespace Game
         /// <summary>
         /// A single key is wrapped in a one-element array so both constructors share one path.
         /// </summary>
-        internal KeyPressBinding(KeyCode a) : this(new KeyCode[] { a })
+        internal KeyPressBinding(KeyCode a_key) : this(new KeyCode[] { a_key })
         {
         }
 
-        internal KeyPressBinding(KeyCode[] a) : base()
+        internal KeyPressBinding(KeyCode[] a_keys) : base()
         {
-            Keys = a;
+            Keys = a_keys;
         }
 
         /// <summary>

@@ -40,10 +40,10 @@ namespace Game
 
 		internal Vector3 targetPoint;
 
-		internal TrajectoryTracker(Player p, Ball b)
+		internal TrajectoryTracker(Player a_player, Ball a_ball)
 		{
-			player = p;
-			ball = b;
+			player = a_player;
+			ball = a_ball;
 		}
 
 		/// <summary>
