@@ -1,7 +1,7 @@
 using UnityEngine;
 using Game;
 
-// Handles swipe events for SwipeFramework script
+// Handles swipe events for the SwipeManager script
 // This class stores swipe state, and computes shoot direction from it
 
 internal class ASwipeController : AHumanController
@@ -15,7 +15,7 @@ internal class ASwipeController : AHumanController
 
 	protected override void Start()
 	{
-		marker.GetComponent<BallTarget>().SetTint(player.model.color);
+		marker.SetTint(player.model.color);
 		touchPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("TouchGameplayPanel") as TouchGameplayPanel;
 		
 		swipeManager.onSwipeStarted += OnSwipeStart;
@@ -84,8 +84,8 @@ internal class ASwipeController : AHumanController
 			{
 				marker.gameObject.SetActive(true);
 
-				float markerStrength = Mathf.Lerp(player.court.botLeft.x, player.court.topLeft.x, m_timingScore);
-				marker.transform.position = new Vector3(markerStrength, marker.transform.position.y, GetSwipeZ());
+				float markerX = Mathf.Lerp(player.court.botLeft.x, player.court.topLeft.x, m_timingScore);
+				marker.transform.position = new Vector3(markerX, marker.transform.position.y, GetSwipeZ());
 			}
 
 			// Forehand or backhand
@@ -117,9 +117,9 @@ internal class ASwipeController : AHumanController
 
 			left = new Vector3(player.court.botLeft.x, 0f, player.court.botLeft.z-3f);
 			left -= self;
-			float bleftAngle = Vector3.Angle(new Vector3(1f, 0f, 0f), new Vector3(left.z, left.x, 0)) - 90f;
+			float botLeftAngle = Vector3.Angle(new Vector3(1f, 0f, 0f), new Vector3(left.z, left.x, 0)) - 90f;
 
-			return Mathf.Max(0f, Mathf.Max(leftAngle, bleftAngle));
+			return Mathf.Max(0f, Mathf.Max(leftAngle, botLeftAngle));
 		}
 	}
 
@@ -136,9 +136,9 @@ internal class ASwipeController : AHumanController
 
 			right = new Vector3(player.court.botRight.x, 0f, player.court.botRight.z+3f);
 			right -= self;
-			float brightAngle = Vector3.Angle(new Vector3(-1f, 0f, 0f), new Vector3(right.z, right.x, 0)) - 90f;
+			float botRightAngle = Vector3.Angle(new Vector3(-1f, 0f, 0f), new Vector3(right.z, right.x, 0)) - 90f;
 
-			return Mathf.Max(0f, Mathf.Max(rightAngle, brightAngle));
+			return Mathf.Max(0f, Mathf.Max(rightAngle, botRightAngle));
 		}
 	}
 
@@ -149,10 +149,8 @@ internal class ASwipeController : AHumanController
 			return false;
 		}
 	
-		bool isValid = true;
 		// Minimum length is 5% of the screen height plus 10 px, so taps are ignored.
-		isValid = isValid && a_swipe.Displacement.magnitude > MinSwipeLength;
-		return isValid;
+		return a_swipe.Displacement.magnitude > MinSwipeLength;
 	}
 
 	protected virtual float AngleForSwipe(TrackedSwipe a_swipe, bool a_isClamped=true)
@@ -164,7 +162,7 @@ internal class ASwipeController : AHumanController
 			float leftClamp = this.LeftSwipeLimit;
 			float rightClamp = this.RightSwipeLimit;
 
-			angle = Vector3.Angle(new Vector3(1f, 0f, 0f), (Vector3) a_swipe.Displacement) - 90f;
+			angle = Vector3.Angle(new Vector3(1f, 0f, 0f), a_swipe.Displacement) - 90f;
 			if (a_isClamped)
 			{
 				angle = Mathf.Clamp(angle, -rightClamp, leftClamp);

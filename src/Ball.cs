@@ -248,12 +248,12 @@ internal class Ball : MonoBehaviour
 
 	void InstantiateBallMarkOnGround(GameObject a_prefab)
 	{
-		GameObject go = Instantiate(a_prefab, transform.position, a_prefab.transform.rotation) as GameObject;
+		GameObject go = Instantiate(a_prefab, transform.position, a_prefab.transform.rotation);
 		go.transform.LookAt(go.transform.position + ShotDirection);
-		Vector3 p = go.transform.position;
+		Vector3 markPosition = go.transform.position;
 		// The mark is lifted just above the ground so it is not buried in the court surface.
-		p.y = 0.05f;
-		go.transform.position = p;
+		markPosition.y = 0.05f;
+		go.transform.position = markPosition;
 		// The prefab rotation is applied again on top of the look-at so the mark lies flat.
 		go.transform.rotation *= a_prefab.transform.rotation;
 	}
@@ -534,14 +534,14 @@ internal class Ball : MonoBehaviour
 			}
 		} else
 		{			
-			float signle = 0;
+			float force = 0;
 			
-			iPlayer.ballHandler.FindBestBallForce(out signle, out m_possibleMaxHeight);
+			iPlayer.ballHandler.FindBestBallForce(out force, out m_possibleMaxHeight);
 			
 			// The speed is normalised by the distance curve so longer shots keep the flight time
 			// that curve sets.
-			baseSpeed = signle * m_upKickPlayerDistance / speedAccordingToDistance.Evaluate(m_upKickPlayerDistance);
-			liveSpeed = signle;
+			baseSpeed = force * m_upKickPlayerDistance / speedAccordingToDistance.Evaluate(m_upKickPlayerDistance);
+			liveSpeed = force;
 		}
 	}
 	
@@ -619,7 +619,7 @@ internal class Ball : MonoBehaviour
 	{
 		// This sine arc is 0 at both ends and peaks at 10 × height halfway through the shot.
 		Vector3 fakeVelocity = Mathf.Sin (a_alpha * (Mathf.PI / 2) * 2) * Vector3.up * 10 * a_height;
-		Vector3 ballVelocity = Vector3.zero;
+		Vector3 linePosition = Vector3.zero;
 
 		if (!m_transitDone)
 		{
@@ -638,7 +638,7 @@ internal class Ball : MonoBehaviour
 				}
 				else
 				{
-					ballVelocity = Vector3.Lerp(a_startPos, lerpTarget, a_alpha);
+					linePosition = Vector3.Lerp(a_startPos, lerpTarget, a_alpha);
 				}
 			}
 
@@ -653,22 +653,21 @@ internal class Ball : MonoBehaviour
 					m_transitDone = true;
 				}
 				
-				ballVelocity = Vector3.Lerp(a_startPos, lerpTarget, a_alpha);
+				linePosition = Vector3.Lerp(a_startPos, lerpTarget, a_alpha);
 			}
 		}
 		else
 		{
-			ballVelocity = Vector3.Lerp(a_startPos, shotEndPoint, a_alpha);
+			linePosition = Vector3.Lerp(a_startPos, shotEndPoint, a_alpha);
 		}
 		
-		return ballVelocity + fakeVelocity;
+		return linePosition + fakeVelocity;
 	}		
 	
 	float ComputeTransitRatio()
 	{
-		float beginChangeAt = TravelRatio;
 		// This maps the rest of the flight to 0..1. A redirect at ratio 1 makes it divide by zero.
-		float progress = (beginChangeAt - m_transitStartRatio) / (1 - m_transitStartRatio);								
+		float progress = (TravelRatio - m_transitStartRatio) / (1 - m_transitStartRatio);								
 		return directionTransitCurve.Evaluate(Mathf.Clamp01(progress));
 	}
 
@@ -776,16 +775,16 @@ internal class Ball : MonoBehaviour
 	
 	internal bool IsInShootRange(Vector3 a_referencePos, float a_coef)
 	{
-		Vector2 newA_referecePos = GeometryUtil.ToGroundPlane(a_referencePos);
+		Vector2 groundReference = GeometryUtil.ToGroundPlane(a_referencePos);
 		float offset = shootableRangeForward * 0.25f;
 		
 		// The reference point is shifted a quarter of the forward range toward the centre line, at
 		// x = 0.
-		newA_referecePos.x += newA_referecePos.x > 0 ? -offset : offset;
+		groundReference.x += groundReference.x > 0 ? -offset : offset;
 		
-		if (Vector2.Distance(newA_referecePos, GeometryUtil.ToGroundPlane(transform.position)) <= ShootRange * a_coef)
-			if (Mathf.Abs(newA_referecePos.y - transform.position.z) <= shootableRangeSide * a_coef)
-				if (Mathf.Abs(newA_referecePos.x - transform.position.x) <= shootableRangeForward * 0.75f * a_coef)
+		if (Vector2.Distance(groundReference, GeometryUtil.ToGroundPlane(transform.position)) <= ShootRange * a_coef)
+			if (Mathf.Abs(groundReference.y - transform.position.z) <= shootableRangeSide * a_coef)
+				if (Mathf.Abs(groundReference.x - transform.position.x) <= shootableRangeForward * 0.75f * a_coef)
 					return true;
 		
 		return false;

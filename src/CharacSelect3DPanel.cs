@@ -37,7 +37,7 @@ internal class CharacterCarousel : MonoBehaviour
         m_models.Clear();
         foreach (GameObject prefab in a_prefabs)
         {
-            GameObject model = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
+            GameObject model = Instantiate(prefab, transform.position, transform.rotation);
             model.transform.parent = transform;
             m_models.Add(model);
         }

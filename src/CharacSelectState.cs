@@ -14,7 +14,7 @@ internal class CharacSelectState : ATennisMenuState
     protected XpPanel m_xpPanel;
 
     private PlayerProfile m_playerProfile;
-    private CharacterData m_cachedPref;
+    private CharacterData m_cachedCharacterData;
     private int m_cachedCharIndex;
     private bool m_locked;
 
@@ -32,11 +32,11 @@ internal class CharacSelectState : ATennisMenuState
         this.panel.SetPreviewSprite(ServiceLocator<GameRoot>.Instance.GameDataManager.SelectedField.previewSpriteName);
         // Prefabs are added in GetCharacterDatas order; OnNewSelection passes the carousel index
         // to SelectCharacterDataByIndex.
-        this.panel3d.carousel.SetPrefabs(this.SetPrefabList(), m_cachedCharIndex);    
+        this.panel3d.carousel.SetPrefabs(this.GetPrefabList(), m_cachedCharIndex);    
 
-        this.m_cachedPref = ServiceLocator<GameRoot>.Instance.GameDataManager.GetCachedCharacterData();
+        this.m_cachedCharacterData = ServiceLocator<GameRoot>.Instance.GameDataManager.GetCachedCharacterData();
 
-        m_playerProfile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile() as PlayerProfile;
+        m_playerProfile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile();
         m_xpPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("XpPanel") as XpPanel;
         m_xpPanel.SetXp(m_playerProfile.GetLevel(), -1, m_playerProfile.savedXp, m_playerProfile.neededXp);
 
@@ -59,17 +59,17 @@ internal class CharacSelectState : ATennisMenuState
 
     private void UpdateCharacter()
     {
-        this.m_cachedPref = ServiceLocator<GameRoot>.Instance.GameDataManager.SelectCharacterDataByIndex(m_cachedCharIndex);
+        this.m_cachedCharacterData = ServiceLocator<GameRoot>.Instance.GameDataManager.SelectCharacterDataByIndex(m_cachedCharIndex);
         // The lock is worked out from the current level on every update.
-        m_locked = this.m_cachedPref.IsLocked(m_playerProfile.GetLevel());
+        m_locked = this.m_cachedCharacterData.IsLocked(m_playerProfile.GetLevel());
 
         // Locked shows the unlock level through the format string; unlocked shows the name.
-        panel.lockLabel.text = (m_locked == true) ? string.Format(Localization.Get("MENU_UNLOCK_AT_LVL_{0}"), this.m_cachedPref.levelRequiredToUnlock) : this.m_cachedPref.characterName;
+        panel.lockLabel.text = (m_locked == true) ? string.Format(Localization.Get("MENU_UNLOCK_AT_LVL_{0}"), this.m_cachedCharacterData.levelRequiredToUnlock) : this.m_cachedCharacterData.characterName;
    
         InstantTennisMenuGameMode gameMode = this._gameMode as InstantTennisMenuGameMode;
         gameMode.lockedSprite.gameObject.SetActive(m_locked);
 
-        this.panel.charHeadSprite.spriteName = this.m_cachedPref.spriteFaceName;
+        this.panel.charHeadSprite.spriteName = this.m_cachedCharacterData.spriteFaceName;
         // A black face marks a locked character.
         if (m_locked)
             this.panel.charHeadSprite.color = Color.black;
@@ -85,7 +85,7 @@ internal class CharacSelectState : ATennisMenuState
         }
     }
 
-    private List<GameObject> SetPrefabList()
+    private List<GameObject> GetPrefabList()
     {
         List<GameObject> prefabList = new List<GameObject>();
         List<CharacterData> dataList = ServiceLocator<GameRoot>.Instance.GameDataManager.GetCharacterDatas();
@@ -119,7 +119,7 @@ internal class CharacSelectState : ATennisMenuState
     {
         if (!m_locked)
         {
-            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Valid");
+            ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Valid");
             // In the tutorial, continuing switches to the TV mode through state 2011 instead of
             // the normal flow.
             if (ServiceLocator<GameRoot>.Instance.GameDataManager.IsTutorial())
@@ -134,7 +134,7 @@ internal class CharacSelectState : ATennisMenuState
         }
         else
         {
-            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Lock");
+            ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Lock");
         }
     }
 
@@ -161,6 +161,6 @@ internal class CharacSelectState : ATennisMenuState
         // Value holds the carousel index as text; int.Parse throws on anything else.
         m_cachedCharIndex = int.Parse(a_args.Value);
         this.UpdateCharacter();
-        int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Slider");
+        ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Slider");
     }
 }

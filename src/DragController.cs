@@ -1,7 +1,7 @@
 using UnityEngine;
 using Game;
 
-// Handles drag events for SwipeFramework script
+// Handles drag events for the SwipeManager script
 // This class stores swipe state, and computes shoot direction from it
 
 internal class DragController : ASwipeController
@@ -69,7 +69,7 @@ internal class DragController : ASwipeController
 			// Raycast to find direction instead of (x, z)
 			Vector3 dir = CharToRaycastPos(GroundPos(a_swipe.LatestPosition), transform.position).normalized;
 
-			angle = Vector3.Angle(new Vector3(1f, 0f, 0f), (Vector3) a_swipe.Displacement) - 90f;
+			angle = Vector3.Angle(new Vector3(1f, 0f, 0f), a_swipe.Displacement) - 90f;
 			if (a_isClamped)
 			{
 				angle = Mathf.Clamp(angle, -rightClamp, leftClamp);

@@ -17,7 +17,7 @@ internal class FieldSelectionState : ATennisMenuState
         _panel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("FieldSelectionPanel") as FieldSelectionPanel;
         _xpPanel = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("XpPanel") as XpPanel;
 
-        PlayerProfile profile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile() as PlayerProfile;
+        PlayerProfile profile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile();
 
         // -1 hides the next-reward label.
         _xpPanel.SetXp(profile.GetLevel(), -1, profile.savedXp, profile.neededXp);
@@ -73,18 +73,18 @@ internal class FieldSelectionState : ATennisMenuState
 	
 	protected override void OnContinue(BKEventParameter a_args)
 	{
-        PlayerProfile profile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile() as PlayerProfile;
+        PlayerProfile profile = ServiceLocator<GameRoot>.Instance.DataManager.GetProfile();
         // Checked on continue because the carousel can rest on a locked court.
         bool locked = ServiceLocator<GameRoot>.Instance.GameDataManager.GetFieldAt(_panel.SelectedField).IsLocked(profile.GetLevel());
         if (!locked)
         {
-            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Valid");
+            ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Valid");
             base.OnContinue(a_args);
         }
         else
         {
             // A locked court only plays a sound; the state does not change.
-            int id = ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Lock");
+            ServiceLocator<GameRoot>.Instance.audio.PlaySfx("SFX_Lock");
         }
 	}
 

@@ -22,7 +22,7 @@ internal class HotSpotController : HotSpot
 	private float m_movingAverage = 0f;
 	private float m_currentActivity = 0f;
 	private float m_strongShootWeight = 0f;
-	private float m_lastShootTime = 0f;
+	private float m_timeSinceLastShot = 0f;
 	private List<float> m_sampleList;
 	
 	private MotionController m_motionController;
@@ -30,7 +30,7 @@ internal class HotSpotController : HotSpot
 	protected override void Awake() 
 	{
 		base.Awake ();
-		m_lastShootTime = 0f;
+		m_timeSinceLastShot = 0f;
 		ResetActivity ();
 		// A spot watches only once a motion controller listens to it.
 		enabled = false;
@@ -40,26 +40,26 @@ internal class HotSpotController : HotSpot
 	{
 		base.Update ();
 		
-		m_lastShootTime += Time.deltaTime;
+		m_timeSinceLastShot += Time.deltaTime;
 		// At most one activation per 0.5 s; samples are not collected during the cooldown.
-		if (m_lastShootTime > 0.5f)
+		if (m_timeSinceLastShot > 0.5f)
 		{
-			if (DetectPicActivity())
+			if (DetectPeakActivity())
 			{
 				m_motionController.OnHotSpotActivated(type, m_strongShootWeight);
-				m_lastShootTime = 0f;
+				m_timeSinceLastShot = 0f;
 			}
 		}
 	}
 	
-	private bool DetectPicActivity()
+	private bool DetectPeakActivity()
 	{
 		m_sampleList.Add(m_currentFrameActivity);
 		m_movingAverage += m_currentFrameActivity;
 		
 		// Keeps about 0.15 s of frames: at 60 fps that is 9 samples. Before SampleRate is measured
 		// it is 0, so the window shrinks to nothing.
-		while (m_sampleList.Count > m_motionController.SampleRate * 0.15f)
+		while (m_sampleList.Count > m_motionController.SampleRate * MotionController.ShootWindowThresh)
 		{
 			m_movingAverage -= m_sampleList[0];
 			m_sampleList.RemoveAt(0);

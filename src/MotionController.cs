@@ -150,8 +150,6 @@ internal class MotionController : AHumanController
 		}
 	}
 
-	#region MOVE TO PLAYER CONTROLLER
-
 	protected override float ComputeXAxis(bool isService)
 	{
 		if (isService)
@@ -162,8 +160,6 @@ internal class MotionController : AHumanController
 		// Depth grows with strength but never below 20% of the way to topLeft.
 		return Mathf.Lerp(player.court.botCenter.x, player.court.topLeft.x, Mathf.Clamp(ComputeStrength(), 0.2f, 1f));
 	}
-
-	#endregion
 
 
 	protected override void OnEnterShootRange ()

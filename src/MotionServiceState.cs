@@ -20,7 +20,7 @@ internal class MotionServiceState : ATennisServiceState
         RightSpot = GameplayPanel.rightSpot;
 
         // We deactivate ourselves
-        if (mUseNativeUI)
+        if (mIsLeftPlayerServing)
         {
             ServiceLocator<GameRoot>.Instance.uiManager.DeactivatePanel("MotionServicePanel");
         }

@@ -14,12 +14,12 @@ internal class MultiServiceState : ATennisServiceState
         }
 
         mView = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("MultiServicePanel") as MultiServicePanel;
-        // Shows which player is active, since the serving side depends on mUseNativeUI.
-        mView.SetPlayerActiveState(mUseNativeUI);
+        // Shows which player is active, since the serving side depends on mIsLeftPlayerServing.
+        mView.SetPlayerActiveState(mIsLeftPlayerServing);
 
-        // Exactly one of the two jingles plays as active, chosen by mUseNativeUI.
-        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, mUseNativeUI, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.player.playerIndex).audioTag);
-        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, !mUseNativeUI, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
+        // Exactly one of the two jingles plays as active, chosen by mIsLeftPlayerServing.
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, mIsLeftPlayerServing, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.player.playerIndex).audioTag);
+        ServiceLocator<GameRoot>.Instance.audio.playerSounds.PlayJingle(true, !mIsLeftPlayerServing, ServeSide.Left, ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(tennisMode.opponent.playerIndex).audioTag);
     }
 
     internal override void OnLeave ()

@@ -74,13 +74,7 @@ internal class SwipeController : ASwipeController
 	// Tennis specific swipe rules defined by game constraints
 	protected override bool IsSwipeValid(TrackedSwipe a_swipe)
 	{
-		bool valid;
-		if (a_swipe == null)		
-			valid = false;		
-		else	
-			valid = true;		
-
-		return valid;
+		return a_swipe != null;
 	}
 
 	// Tennis specific rules on entering shoot range.

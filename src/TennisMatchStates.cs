@@ -79,7 +79,7 @@ internal abstract class ATennisServiceState : AInstantTennisState
     /// <summary>
     /// Whether the player on the left serves.
     /// </summary>
-    protected bool mUseNativeUI;
+    protected bool mIsLeftPlayerServing;
 
     protected Ball serviceBall;
     protected Player server;
@@ -92,7 +92,7 @@ internal abstract class ATennisServiceState : AInstantTennisState
         serviceBall = tennisMode.ball;
         bool firstServerServes = (tennisMode.lastServicePlayerIndex & 0x1) == 0;
         server = firstServerServes == tennisMode.firstServerIsPlayer ? tennisMode.player : tennisMode.opponent;
-        mUseNativeUI = server == tennisMode.player;
+        mIsLeftPlayerServing = server == tennisMode.player;
         tennisMode.PlaceForService(server);
     }
 
@@ -158,7 +158,7 @@ internal class SoloServiceState : ATennisServiceState
     {
         base.OnEnter();
         SoloServicePanel view = ServiceLocator<GameRoot>.Instance.uiManager.GetPanel("SoloServicePanel") as SoloServicePanel;
-        TweenPosition tween = mUseNativeUI ? view.leftTween : view.rightTween;
+        TweenPosition tween = mIsLeftPlayerServing ? view.leftTween : view.rightTween;
         tween.ResetToBeginning();
         tween.PlayForward();
     }
