@@ -2,7 +2,7 @@ using Game;
 
 internal class MultiResultState : ATennisResultState
 {
-    private int _nbPleaseWaitRequests;
+    private int _nbPlayAgainRequests;
 
     private int _currentWinningPlayerIndex
     {
@@ -33,15 +33,15 @@ internal class MultiResultState : ATennisResultState
     internal override void OnEnter()
     {
         base.OnEnter ();
-        _nbPleaseWaitRequests = 0;
+        _nbPlayAgainRequests = 0;
     }
 
     protected override void OnPlayAgain(BKEventParameter a_args)
     {
         // Play again starts only after as many requests as the session needs players; the count is
         // reset each time the state is entered.
-        ++_nbPleaseWaitRequests;
-        if (_nbPleaseWaitRequests >= ServiceLocator<GameRoot>.Instance.gameManager.session.NbPlayersNeeded)
+        ++_nbPlayAgainRequests;
+        if (_nbPlayAgainRequests >= ServiceLocator<GameRoot>.Instance.gameManager.session.NbPlayersNeeded)
             base.OnPlayAgain(a_args);
     }
 
@@ -69,13 +69,13 @@ internal class MultiResultState : ATennisResultState
     
     protected override string GetResultText()
     {
-        PlayerEntry localProfile = ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(_currentWinningPlayerIndex);
+        PlayerEntry winnerEntry = ServiceLocator<GameRoot>.Instance.gameManager.session.GetPlayer(_currentWinningPlayerIndex);
         
         string playerName;
         // If no profile matches the winner's index, a one-based label is used instead, so index 0
         // shows as "Player 1".
-        if (localProfile != null)
-            playerName = localProfile.name;
+        if (winnerEntry != null)
+            playerName = winnerEntry.name;
         else
             playerName = "Player " + (_currentWinningPlayerIndex+1);
             

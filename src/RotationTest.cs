@@ -10,11 +10,11 @@ public class RotationTest : MonoBehaviour {
 
 	void Update ()
 	{
-		Vector3 vec0 = transform.rotation * deviceVector;
-		Vector3 vec1 = reference.rotation * refVector;
+		Vector3 deviceDirection = transform.rotation * deviceVector;
+		Vector3 referenceDirection = reference.rotation * refVector;
 
 		// Logs how far the device vector, flattened onto the XZ plane, points along the reference
 		// vector, clamped to 0..1.
-		Debug.LogError (Mathf.Clamp01 (Vector3.Dot (vec1, new Vector3 (vec0.x, 0.0f, vec0.z))).ToString ());
+		Debug.LogError (Mathf.Clamp01 (Vector3.Dot (referenceDirection, new Vector3 (deviceDirection.x, 0.0f, deviceDirection.z))).ToString ());
 	}
 }

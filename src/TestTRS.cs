@@ -51,13 +51,13 @@ public class TestTRS : MonoBehaviour {
 	{
 		if (a_isPressed)
 		{
-			GameObject obj = GameObject.Find ("EntryPoint");
-			if(obj != null)
+			GameObject entryPointObject = GameObject.Find ("EntryPoint");
+			if(entryPointObject != null)
 			{
-				EntryPoint pnt = obj.GetComponent<EntryPoint>();
-				if(pnt != null)
+				EntryPoint entryPoint = entryPointObject.GetComponent<EntryPoint>();
+				if(entryPoint != null)
 				{
-					pnt.OnNotifyNextBootScene();
+					entryPoint.OnNotifyNextBootScene();
 				}
 			}
 		}

@@ -49,7 +49,7 @@ public class Object
 
     private static T CloneObject<T>(T original) where T : Object
     {
-        Object clone = (Object)((Object)original).MemberwiseClone();
+        Object clone = (Object)original.MemberwiseClone();
         clone.name = original.name + "(Clone)";
         return (T)clone;
     }
