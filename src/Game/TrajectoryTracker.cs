@@ -53,12 +53,12 @@ namespace Game
 
 		internal float ProjectedY => baseY + NormalizedDistance * slopeY;
 
-		internal float ScreenDistance => Vector2.Distance(GeometryUtil.ToGroundPlane(originPoint), GeometryUtil.ToGroundPlane(targetPoint));
+		internal float GroundDistance => Vector2.Distance(GeometryUtil.ToGroundPlane(originPoint), GeometryUtil.ToGroundPlane(targetPoint));
 
 		/// <summary>
 		/// Divides by the court's bottom-centre to top-left span, so distance is in court units; a
 		/// zero span gives infinity or NaN.
 		/// </summary>
-		internal float NormalizedDistance => ScreenDistance / Vector3.Distance(player.court.botCenter, player.court.topLeft);
+		internal float NormalizedDistance => GroundDistance / Vector3.Distance(player.court.botCenter, player.court.topLeft);
 	}
 }
