@@ -165,8 +165,8 @@ public abstract class StateMachineBehaviour : ScriptableObject
 }
 
 /// <summary>
-/// Stores the parameters set. Each frame every behaviour gets OnStateEnter once, then OnStateUpdate
-/// with stateInfo, which only the host or the game changes.
+/// Stores the parameters set. Each frame normalizedTime advances, and every behaviour gets
+/// OnStateEnter once, then OnStateUpdate with stateInfo.
 /// </summary>
 public class Animator : Behaviour
 {
